@@ -5,7 +5,7 @@ using System.Text;
 using BusinessObjects;
 using Common;
 using LocksmithCore;
-using Common.LocksmithLog;
+using static Common.LocksmithLog;
 
 namespace DataObjects
 {

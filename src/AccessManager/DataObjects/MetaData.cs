@@ -2,7 +2,7 @@ using System;
 using BusinessObjects;
 using Common;
 using LocksmithCore;
-using Common.LocksmithLog;
+using static Common.LocksmithLog;
 
 namespace DataObjects
 {

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using Common;
 using LocksmithCore;
-using Common.LocksmithLog;
+using static Common.LocksmithLog;
 using BusinessObjects;
 
 namespace DataObjects

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Text;
-using BusinessObjects = IXVEVO.ScalableTest.BusinessObjects;
-using LocksmithCore = IXVEVO.ScalableTest.Core;
-using Common = IXVEVO.ScalableTest.Common;
 
-namespace IXVEVO.ScalableTest.DataObjects
+namespace DataObjects
 {
     using System;
     using System.Diagnostics;

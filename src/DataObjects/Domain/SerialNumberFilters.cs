@@ -1,6 +1,5 @@
-using LocksmithCore.DataAccess;
-using LocksmithCore.Exceptions;
-using LocksmithCore.Loggers;
+using Common;
+using LocksmithCore;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -222,7 +221,7 @@ namespace DataObjects
             set { dbVersion = value; }
         }
 
-        virtual public LocksmithCore.Common.State State
+        virtual public Common.State State
         {
             get { return state; }
             set { state = value; }
@@ -246,7 +245,7 @@ namespace DataObjects
 
         private System.Guid id;
         private long dbVersion;
-        private LocksmithCore.Common.State state = Common.State.Active;
+        private Common.State state = Common.State.Active;
         private System.Collections.Generic.Dictionary<string, string> serialNumberFilter = new System.Collections.Generic.Dictionary<string, string>();
         private string entries = "<SerialNumbers></SerialNumbers>";
 	}

@@ -1,4 +1,4 @@
-using LocksmithCore.Loggers;
+using Common;
 using System;
 using System.Collections.Generic;
 
@@ -124,24 +124,24 @@ namespace DataObjects
                     LocksmithLog.ServiceLogger.Debug(message);
                 }
             }
-            catch (LocksmithCore.Exceptions.ExceptionDatabaseConnection)
+            catch (LocksmithCore.ExceptionDatabaseConnection)
             {
                 throw;
             }
-            catch (LocksmithCore.Exceptions.ExceptionDatabaseFull)
+            catch (LocksmithCore.ExceptionDatabaseFull)
             {
                 throw;
             }
-            catch (LocksmithCore.Exceptions.ExceptionDatabaseStaleData e)
+            catch (LocksmithCore.ExceptionDatabaseStaleData e)
             {
-                o.DB = new LocksmithCore.DataAccess.DBSession();
+                o.DB = new DBSession();
 
                 if (cnt < 2)
                 {
                     String msg = "Warning - Database Stale Data error saving Server object :" + o.ID.ToString() + ": to database (Retry# " + cnt.ToString() + ") Reason: " + e.Message;
                     LocksmithLog.ServiceLogger.Warn(msg);
                     Server so = (Server)Get(o.ID, typeof(Server));
-                    if (so.State != LocksmithCore.Common.State.Deleted && so.State != LocksmithCore.Common.State.ForReplication)
+                    if (so.State != Common.State.Deleted && so.State != Common.State.ForReplication)
                     {
                         so.CopyFrom(o, false);
                         this.Save(so, cnt = cnt + 1);
@@ -164,7 +164,7 @@ namespace DataObjects
         {
             Boolean result = false;
 
-            result = (this.role == LocksmithCore.Common.ServerRole.LocksmithServer);
+            result = (this.role == Common.ServerRole.LocksmithServer);
             return result;
         }
 
@@ -172,7 +172,7 @@ namespace DataObjects
 		{
             this.retryCount = 0;
             this.LastAttemptedConnectionTime = System.DateTime.Now;
-            this.serverConnectionStatus = LocksmithCore.Common.ServerConnectionStatus.TryingConnection;
+            this.serverConnectionStatus = Common.ServerConnectionStatus.TryingConnection;
 		}
 
         public override string ToString()
@@ -181,13 +181,13 @@ namespace DataObjects
             return text;
         }
 
-        virtual public LocksmithCore.Common.State State
+        virtual public Common.State State
         {
             get { return state; }
             set { state = value; }
         }
 
-        virtual public LocksmithCore.Common.ServerConnectionStatus ServerConnectionStatus
+        virtual public Common.ServerConnectionStatus ServerConnectionStatus
         {
             get { return serverConnectionStatus; }
             set { serverConnectionStatus = value; }
@@ -251,7 +251,7 @@ namespace DataObjects
         /// <summary>
         /// Server Role
         /// </summary>
-        virtual public LocksmithCore.Common.ServerRole Role
+        virtual public Common.ServerRole Role
         {
             get { return role; }
             set { role = value; }
@@ -291,15 +291,15 @@ namespace DataObjects
         private System.Guid id;
         private long dbVersion;
 		private int retryCount = 0;
-        LocksmithCore.Common.State state = Common.State.Active;
-        LocksmithCore.Common.ServerConnectionStatus serverConnectionStatus = Common.ServerConnectionStatus.NotPreviouslyConnected;
+        Common.State state = Common.State.Active;
+        Common.ServerConnectionStatus serverConnectionStatus = Common.ServerConnectionStatus.NotPreviouslyConnected;
         public static readonly log4net.ILog logger = log4net.LogManager.GetLogger("Locksmith");
         private string name = String.Empty;
         private string hostname = String.Empty;
         private string address = String.Empty;
         private string ipV4SubNetMask = String.Empty;
         private string url = String.Empty;
-        private LocksmithCore.Common.ServerRole role = LocksmithCore.Common.ServerRole.LocksmithServer;
+        private Common.ServerRole role = Common.ServerRole.LocksmithServer;
         private IList<Server> children = new List<Server>();
         private DateTime lastSuccessfulConnectionTime = DateTime.MaxValue;
         private DateTime lastAttemptedConnectionTime = DateTime.MaxValue;

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Collections;
 using System.Data.SqlClient;
 using System.Diagnostics;
@@ -222,7 +221,7 @@ namespace DataObjects
                 return true;
 
             }
-            catch (NHibernate.Exception.GenericADOException ge)
+            catch (NHibernate.Exceptions.GenericADOException ge)
             {
                     string strError = "IXVEVO IPSC DB initialization/rebuild error.  Reason: " + ge.ToString();
                 System.Diagnostics.EventLog.WriteEntry(eventSourceName, strError, System.Diagnostics.EventLogEntryType.Error);

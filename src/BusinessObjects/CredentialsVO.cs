@@ -1,0 +1,36 @@
+using System;
+
+namespace BusinessObjects
+{
+    /// <summary>
+    /// Value object of the credentials, handed between the data layer and its callers.
+    /// </summary>
+    public class CredentialsVO
+    {
+        public string AdminPassword { get; set; }
+        public string BootloaderPassword { get; set; }
+        public long DBVersion { get; set; }
+        public string FileSystemPassword { get; set; }
+        public bool FlagAdminPasswordSet { get; set; }
+        public bool FlagBootloaderPasswordSet { get; set; }
+        public bool FlagFileSystemPasswordSet { get; set; }
+        public bool FlagPjlPasswordSet { get; set; }
+        public bool FlagSnmpV1GetCommunityNameSet { get; set; }
+        public bool FlagSnmpV1SetCommunityNameSet { get; set; }
+        public bool FlagSnmpV3AuthenticationPasswordSet { get; set; }
+        public bool FlagSnmpV3AuthenticationProtocolSet { get; set; }
+        public bool FlagSnmpV3PrivacyPasswordSet { get; set; }
+        public bool FlagSnmpV3PrivacyProtocolSet { get; set; }
+        public bool FlagSnmpV3UserNameSet { get; set; }
+        public Guid ID { get; set; }
+        public string PjlPassword { get; set; }
+        public string SnmpV1GetCommunityName { get; set; }
+        public string SnmpV1SetCommunityName { get; set; }
+        public string SnmpV3AuthenticationPassword { get; set; }
+        public Common.LSSnmpV3AuthenticationProtocolType SnmpV3AuthenticationProtocol { get; set; }
+        public string SnmpV3PrivacyPassword { get; set; }
+        public Common.LSSnmpV3PrivacyProtocolType SnmpV3PrivacyProtocol { get; set; }
+        public string SnmpV3UserName { get; set; }
+        public Common.State State { get; set; }
+    }
+}

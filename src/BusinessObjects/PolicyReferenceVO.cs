@@ -1,0 +1,17 @@
+using System;
+
+namespace BusinessObjects
+{
+    /// <summary>
+    /// Value object of the policy reference, handed between the data layer and its callers.
+    /// </summary>
+    public class PolicyReferenceVO
+    {
+        public long DBVersion { get; set; }
+        public Guid ID { get; set; }
+        public Guid PolicyDBRef { get; set; }
+        public string PolicyName { get; set; }
+        public string PolicySetId { get; set; }
+        public string Version { get; set; }
+    }
+}

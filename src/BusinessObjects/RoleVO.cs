@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+namespace BusinessObjects
+{
+    /// <summary>
+    /// Value object of the role, handed between the data layer and its callers.
+    /// </summary>
+    public class RoleVO
+    {
+        public IList<System.Security.Principal.SecurityIdentifier> AllowedUsers { get; set; } = new List<System.Security.Principal.SecurityIdentifier>();
+        public long DBVersion { get; set; }
+        public Guid ID { get; set; }
+        public string Name { get; set; }
+        public PermissionSetVO PermissionSetVO { get; set; }
+        public Common.State State { get; set; }
+    }
+}

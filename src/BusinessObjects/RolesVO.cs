@@ -1,0 +1,17 @@
+using System;
+
+namespace BusinessObjects
+{
+    /// <summary>
+    /// Value object of the roles, handed between the data layer and its callers.
+    /// </summary>
+    public class RolesVO
+    {
+        public long DBVersion { get; set; }
+        public Guid ID { get; set; }
+        public string Name { get; set; }
+        public PermissionsSetVO RolePermissionSetVO { get; set; }
+        public Common.State State { get; set; }
+        public Common.UserRoleType UserRoleType { get; set; }
+    }
+}

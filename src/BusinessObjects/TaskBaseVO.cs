@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+
+namespace BusinessObjects
+{
+    /// <summary>
+    /// Value object of the task base, handed between the data layer and its callers.
+    /// </summary>
+    public class TaskBaseVO
+    {
+        public bool BlockingFlag { get; set; }
+        public int CntDevicesRemaining { get; set; }
+        public long DBVersion { get; set; }
+        public IDictionary<string, Guid> DevicesRemaining { get; set; } = new Dictionary<string, Guid>();
+        public DiscoveryVO DiscoveryVO { get; set; }
+        public string ErrorMessage { get; set; }
+        public Guid ID { get; set; }
+        public DateTime LastRunDate { get; set; }
+        public string Name { get; set; }
+        public DateTime NextRunDate { get; set; }
+        public Guid ParentID { get; set; }
+        public string ParentName { get; set; }
+        public QueryFilterDeviceVO QueryFilterDeviceVO { get; set; }
+        public IList<Guid> RecommendationIDs { get; set; } = new List<Guid>();
+        public int RunCount { get; set; }
+        public int RunningTasksCount { get; set; }
+        public ScheduleVO ScheduleVO { get; set; }
+        public ScheduledReportsVO ScheduledReportsVO { get; set; }
+        public bool SendEmail { get; set; }
+        public ServerReferenceVO ServerRefVO { get; set; }
+        public Common.State State { get; set; }
+        public DataObjects.TaskStatus Status { get; set; }
+        public string StatusMessage { get; set; }
+        public Common.TaskJob TaskJob { get; set; }
+        public Common.TaskProcessingStep TaskProcessingStep { get; set; }
+        public Common.TaskType TaskType { get; set; }
+        public DateTime WhenCompleted { get; set; }
+        public DateTime WhenDeleted { get; set; }
+    }
+}
