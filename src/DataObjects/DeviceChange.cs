@@ -249,8 +249,8 @@ namespace DataObjects
 				"  mac: " + macAddress + " Policy: " + policyName +
 				" PL: " + policyItemId.Name + " severity: " + plSeverity +
 				"  task: " + taskName + "  at: " + date.ToString ("M/d/yy hh:mm") +
-				" from: " + toLabelValue.ValueAsString () +
-				" to: " + fromLabelValue.ValueAsString ();
+				" from: " + fromLabelValue.ValueAsString () +
+				" to: " + toLabelValue.ValueAsString ();
 			} catch (Exception) {
 				return "DeviceChange for:  " + ipAddress + " hostname: " + hostName +
 				"  mac: " + macAddress + " Policy: " + policyName +

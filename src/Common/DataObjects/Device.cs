@@ -770,7 +770,7 @@ namespace DataObjects
             if (!found)
             {
                 Connection newConn = new Connection();
-                newConn.CopyFrom(c_in, false, makeActiveConnection);
+                newConn.CopyFrom(c_in, false, updateHostName);
                 this.connections.Add(newConn);
                 conn = newConn;
                 Common.LocksmithLog.ServiceLogger.Debug("Device - Adding Connection - Not found - Adding connection: " + conn.ConnectionInfoString());

@@ -135,7 +135,7 @@ namespace DataObjects
 			if (copyVersionFlag)
 				this.dbVersion = o.DBVersion;
 			this.state = o.State;
-            this.entries = o.Entries;
+            this.Entries = o.Entries;
         }
 
       	public override int GetHashCode()

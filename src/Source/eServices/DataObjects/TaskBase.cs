@@ -230,7 +230,7 @@ namespace DataObjects
         {
             int DaysInMonth;
 
-            DateTime q = CalculateBaseTime(DateTime.Now.Year, month, days, 0, 0);
+            DateTime q = CalculateBaseTime(DateTime.Now.Year, month, 1, 0, 0);
             DaysInMonth = DateTime.DaysInMonth(q.Year, q.Month);
             if (days > DaysInMonth)
             {
