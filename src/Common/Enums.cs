@@ -5,10 +5,10 @@ namespace Common
     /// </summary>
     public enum ConnectivityStatus
     {
+        Unknown,
         AddressNotPingable,
         AddressNotPingableAndTimeOut,
-        Good,
-        Unknown
+        Good
     }
 
     /// <summary>
@@ -34,8 +34,8 @@ namespace Common
     /// </summary>
     public enum DeviceConnectivityStateFilter
     {
-        Available,
         none,
+        Available,
         subnetMask,
         unAvailable
     }
@@ -96,7 +96,7 @@ namespace Common
     /// </summary>
     public enum GroupType
     {
-        RootDeviceGroup,
+        RootDeviceGroup = 1,
         RootUserGroup
     }
 
@@ -114,8 +114,8 @@ namespace Common
     /// </summary>
     public enum IsAuthorizedFilter
     {
-        Authorized,
         none,
+        Authorized,
         NotAuthorized
     }
 
@@ -124,8 +124,8 @@ namespace Common
     /// </summary>
     public enum IsHdapDiscoveredFilter
     {
-        No,
         none,
+        No,
         Yes
     }
 
@@ -134,8 +134,8 @@ namespace Common
     /// </summary>
     public enum IsManagedFilter
     {
-        ManagedOnly,
         none,
+        ManagedOnly,
         Unmanaged
     }
 
@@ -144,10 +144,10 @@ namespace Common
     /// </summary>
     public enum LSCredentialStatus
     {
+        Unknown,
         Empty,
         NotValid,
         Skipped,
-        Unknown,
         Valid
     }
 
@@ -181,9 +181,9 @@ namespace Common
     /// </summary>
     public enum LSSupportedStatus
     {
+        Unknown,
         NotSuported,
-        Supported,
-        Unknown
+        Supported
     }
 
     /// <summary>
@@ -238,8 +238,8 @@ namespace Common
     /// </summary>
     public enum PolicyStateFilter
     {
-        active,
         all,
+        active,
         inactive
     }
 
@@ -441,12 +441,12 @@ namespace Common
     /// </summary>
     public enum UIAssessmentStatus
     {
+        Unassigned,
         Compliant,
         DeviceNotSupported,
         NoPoliciesMatch,
         NotAssessed,
-        Recommended,
-        Unassigned
+        Recommended
     }
 
     /// <summary>
@@ -454,8 +454,8 @@ namespace Common
     /// </summary>
     public enum UIDeviceStatus
     {
-        Deleted,
         NewInventory,
+        Deleted,
         NotValid,
         Valid
     }
@@ -465,9 +465,9 @@ namespace Common
     /// </summary>
     public enum UIDeviceStatusExtended
     {
+        NewInventory,
         DeviceNotSupported,
         HostnameResolutionFailed,
-        NewInventory,
         NotLicensedForAssessmentError,
         NotValidAdminPass,
         NotValidCauseBadCert,
@@ -515,6 +515,6 @@ namespace Common
     /// </summary>
     public enum VendorType
     {
-        AEC
+        AEC = 1
     }
 }
