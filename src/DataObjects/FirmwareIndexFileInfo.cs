@@ -111,6 +111,7 @@ namespace DataObjects
                     String msg = "Warning - Database Stale Data error saving FirmwareIndexFileInfo object :" + o.ID.ToString() + ": to database (Retry# " + cnt.ToString() + ") Reason: " + e2.Message;
                     LocksmithLog.ServiceLogger.Warn(msg);
                     FirmwareIndexFileInfo dbObject = (FirmwareIndexFileInfo)Get(o.ID, typeof(FirmwareIndexFileInfo));
+                    o.DBVersion = dbObject.DBVersion;
                     dbObject.CopyFrom(o);                   
                     this.Save(dbObject, ++cnt);
                 }

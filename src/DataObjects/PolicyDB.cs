@@ -148,9 +148,9 @@ namespace DataObjects
                 if (pp == null)
                     return(lockInfo);
 
-                lockInfo.when = this.policyVO.PolicyMetaDataVO.DateLocked;
-                lockInfo.who = this.policyVO.PolicyMetaDataVO.LockedBy;
-                lockInfo.id = this.policyVO.PolicyMetaDataVO.LockedID;
+                lockInfo.when = pp.DateLocked;
+                lockInfo.who = pp.LockedBy;
+                lockInfo.id = pp.LockedID;
                 LocksmithLog.DataLogger.Debug("Policy Lock info - id:  " + lockInfo.id +
                     " user: " + lockInfo.who + "  when: " + lockInfo.when.ToString("M/d/yy h tt"));
                    

@@ -12,7 +12,7 @@ namespace DataObjects
 {
     public class DataObjectsHelper:BaseDataObjects
     {
-        const string DB_COLUMN_SERVER_REF = "ServerDBRef";
+        const string DB_COLUMN_SERVER_REF = "ServerRef.ServerDBRef";
 
         private static readonly DataObjectsHelper instance = new DataObjectsHelper();
 
@@ -126,7 +126,7 @@ namespace DataObjects
             try
             {
                 session = new DBSession();
-                list = session.GetList(type, "State", State.Active, DB_COLUMN_SERVER_REF, serverRef);
+                list = session.GetList(type, "State", State.Active, DB_COLUMN_SERVER_REF, serverRef.ServerDBRef);
                 return list;
             }
             finally

@@ -243,6 +243,7 @@ namespace DataObjects
 
                     FirmwareInfo oNew = (FirmwareInfo)Get(o.ID, typeof(FirmwareInfo));
 
+                    o.DBVersion = oNew.DBVersion;
                     oNew.CopyFrom(o);
 
                     Save(oNew, ++cnt); // Recursively let it try TWO MORE TIMES...              
@@ -1123,6 +1124,7 @@ namespace DataObjects
 
                     TokenDetails oNew = (TokenDetails)Get(o.ID, typeof(TokenDetails));
 
+                    o.DBVersion = oNew.DBVersion;
                     oNew.CopyFrom(o);
 
                     Save(oNew, ++cnt); // Recursively let it try TWO MORE TIMES...              

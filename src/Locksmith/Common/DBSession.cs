@@ -336,17 +336,15 @@ namespace DataObjects
                         if (isGroup)
                         {
                             basicCriteria.CreateAlias("QueryFilterDevice", "filter");
-                            basicCriteria.CreateAlias("filter.GroupID", "groupID");
-                            basicCriteria.Add(Restrictions.Eq("groupID", target));
+                            basicCriteria.Add(Restrictions.Eq("filter.GroupID", new Guid(target)));
                             basicCriteria.SetResultTransformer(new NHibernate.Transform.DistinctRootEntityResultTransformer());
                         }
                         else
                         {
                             basicCriteria.CreateAlias("QueryFilterDevice", "filter");
                             basicCriteria.CreateAlias("filter.DeviceIDs", "deviceIDs");
-                            basicCriteria.CreateAlias("deviceIDs.deviceID", "deviceID");
 
-                            basicCriteria.Add(Restrictions.Eq("deviceID", target));
+                            basicCriteria.Add(Restrictions.Eq("deviceIDs.Guid", new Guid(target)));
                             basicCriteria.SetResultTransformer(new NHibernate.Transform.DistinctRootEntityResultTransformer());
                         }
 
@@ -865,8 +863,7 @@ namespace DataObjects
             {
                 ReconnectDBConnection();
                 ICriteria basicCriteria = GetSession().CreateCriteria(type);
-                basicCriteria.Add(Restrictions.Eq(propertyName1, propertyValue1));
-                basicCriteria.Add(Restrictions.Eq(propertyName2, propertyValue2));
+                basicCriteria.Add(Restrictions.Or(Restrictions.Eq(propertyName1, propertyValue1), Restrictions.Eq(propertyName2, propertyValue2)));
 
                 IList rsList = basicCriteria.List();
                 if (rsList == null || rsList.Count < 1)

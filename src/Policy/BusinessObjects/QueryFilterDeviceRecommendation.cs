@@ -45,6 +45,11 @@ namespace DataObjects
 
 		#region Database Access
 
+		public override void Save()
+		{
+			Save(this, 0);
+		}
+
 		public virtual void Save(QueryFilterDeviceRecommendation o, int cnt)
 		{
 			try

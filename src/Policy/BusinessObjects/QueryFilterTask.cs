@@ -53,6 +53,11 @@ namespace DataObjects
 
 		#region Database Access
 
+		public override void Save()
+		{
+			Save(this, 0);
+		}
+
 		public virtual void Save(QueryFilterTask o, int cnt)
 		{
 			try

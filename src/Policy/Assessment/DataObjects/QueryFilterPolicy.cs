@@ -54,6 +54,11 @@ namespace DataObjects
 
 		#region Database Access
 
+		public override void Save()
+		{
+			Save(this, 0);
+		}
+
 		public virtual void Save(QueryFilterPolicy o, int cnt)
 		{
 			try

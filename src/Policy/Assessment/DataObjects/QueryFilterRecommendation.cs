@@ -51,6 +51,11 @@ namespace DataObjects
 
 		#region Database Access
 
+		public override void Save()
+		{
+			Save(this, 0);
+		}
+
 		public virtual void Save(QueryFilterRecommendation o, int cnt)
 		{
 			try

@@ -49,6 +49,11 @@ namespace DataObjects
 
 		#region Database Access
 
+		public override void Save()
+		{
+			Save(this, 0);
+		}
+
 		public virtual void Save(QueryFilterServer o, int cnt)
 		{
 			try
