@@ -12,13 +12,13 @@ namespace BusinessObjects
         public Guid ID { get; set; }
         public DateTime LastUpdated { get; set; }
         public DateTime LastUsed { get; set; }
-        public string LockedBy { get; set; }
-        public string LockedID { get; set; }
-        public string Name { get; set; }
-        public string PolicySetId { get; set; }
+        public string LockedBy { get; set; } = String.Empty;
+        public string LockedID { get; set; } = String.Empty;
+        public string Name { get; set; } = String.Empty;
+        public string PolicySetId { get; set; } = String.Empty;
         public Common.PolicyState PolicyState { get; set; }
         public ServerReferenceVO ServerRefVO { get; set; }
         public Common.State State { get; set; }
-        public string Version { get; set; }
+        public string Version { get; set; } = String.Empty;
     }
 }

@@ -1,6 +1,6 @@
 // Part of the System.Data.SqlClient stand-in: rewrites the T-SQL forms that this project and NHibernate's SQL Server
 // dialect send into PostgreSQL. Only those forms: [name] quoting, count(*) as int, the SQL Server column types and
-// drop statements of the dialect's DDL, sys.databases looked up without regard to case, create login,
+// drop statements of the dialect's DDL (and drop index ... on table), sys.databases looked up without regard to case, create login,
 // sp_addrolemember 'db_owner', sp_MsForEachDB ... AUTO_CLOSE OFF (PostgreSQL's own behaviour), and drop database
 // past the pooled connections.
 using System.Text.RegularExpressions;
@@ -17,6 +17,7 @@ namespace System.Data.SqlClient
         private static readonly Regex createLogin = new Regex(@"^\s*create\s+login\s+(""[^""]*""|\S+)\s+from\s+windows\s*$", IC);
         private static readonly Regex addRoleMember = new Regex(@"^\s*exec\s+sp_addrolemember\s+'db_owner'\s*,\s*'((?:[^']|'')*)'\s*$", IC);
         private static readonly Regex autoClose = new Regex(@"^\s*exec\s+sp_MsForEachDB\s+'.*AUTO_CLOSE\s+OFF\s*'\s*$", IC);
+        private static readonly Regex dropIndexOn = new Regex(@"^\s*drop\s+index\s+if\s+exists\s+(\S+)\s+on\s+\S+\s*$", IC);
         private static readonly Regex dropDatabase = new Regex(@"^\s*drop\s+database\s+(""[^""]*""|\S+)\s*$", IC);
         private static readonly Regex forcedDrop = new Regex(@"^\s*drop\s+database\s+(""[^""]*""|\S+)\s+with\s+\(force\)\s*$", IC);
         private static readonly Regex sysDatabasesName = new Regex(@"(""name""|\bname)\s*=\s*(@\w+)", IC);
@@ -70,6 +71,11 @@ namespace System.Data.SqlClient
             if (autoClose.IsMatch(text))
             {
                 return "select 1";
+            }
+            Match dropIndex = dropIndexOn.Match(text);
+            if (dropIndex.Success)
+            {
+                return "drop index if exists " + dropIndex.Groups[1].Value;
             }
             Match drop = dropDatabase.Match(text);
             if (drop.Success)
