@@ -7,9 +7,9 @@ namespace BusinessObjects
     /// </summary>
     public class ConnectionReferenceVO
     {
-        public string ConnectionRefHostName { get; set; }
-        public string ConnectionRefIPAddress { get; set; }
-        public string ConnectionRefMacAddress { get; set; }
+        public string ConnectionRefHostName { get; set; } = String.Empty;
+        public string ConnectionRefIPAddress { get; set; } = String.Empty;
+        public string ConnectionRefMacAddress { get; set; } = String.Empty;
         public int ConnectionRefPort { get; set; }
         public long DBVersion { get; set; }
         public Guid ID { get; set; }

@@ -8,12 +8,12 @@ namespace BusinessObjects
     public class ConnectionVO
     {
         public long DBVersion { get; set; }
-        public string HostName { get; set; }
+        public string HostName { get; set; } = String.Empty;
         public Guid ID { get; set; }
-        public string IPAddress { get; set; }
+        public string IPAddress { get; set; } = String.Empty;
         public DateTime LastAssessed { get; set; }
-        public string LastAssessedPolicyName { get; set; }
-        public string MacAddress { get; set; }
+        public string LastAssessedPolicyName { get; set; } = String.Empty;
+        public string MacAddress { get; set; } = String.Empty;
         public Common.MaxAssessmentStatus MaxAssessmentStatus { get; set; }
         public int NumberRecommendations { get; set; }
         public int Port { get; set; }

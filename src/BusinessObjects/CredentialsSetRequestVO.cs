@@ -7,7 +7,7 @@ namespace BusinessObjects
     /// </summary>
     public class CredentialsSetRequestVO
     {
-        public string BootloaderPassword { get; set; }
+        public string BootloaderPassword { get; set; } = String.Empty;
         public bool FlagAdminPasswordSet { get; set; }
         public bool FlagBootloaderPasswordSet { get; set; }
         public bool FlagFileSystemPasswordSet { get; set; }
@@ -22,6 +22,6 @@ namespace BusinessObjects
         public Guid ID { get; set; }
         public Common.LSSnmpV3AuthenticationProtocolType SnmpV3AuthenticationProtocol { get; set; }
         public Common.LSSnmpV3PrivacyProtocolType SnmpV3PrivacyProtocol { get; set; }
-        public string SnmpV3UserName { get; set; }
+        public string SnmpV3UserName { get; set; } = String.Empty;
     }
 }

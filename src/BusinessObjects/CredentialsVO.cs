@@ -7,10 +7,10 @@ namespace BusinessObjects
     /// </summary>
     public class CredentialsVO
     {
-        public string AdminPassword { get; set; }
-        public string BootloaderPassword { get; set; }
+        public string AdminPassword { get; set; } = String.Empty;
+        public string BootloaderPassword { get; set; } = String.Empty;
         public long DBVersion { get; set; }
-        public string FileSystemPassword { get; set; }
+        public string FileSystemPassword { get; set; } = String.Empty;
         public bool FlagAdminPasswordSet { get; set; }
         public bool FlagBootloaderPasswordSet { get; set; }
         public bool FlagFileSystemPasswordSet { get; set; }
@@ -23,14 +23,14 @@ namespace BusinessObjects
         public bool FlagSnmpV3PrivacyProtocolSet { get; set; }
         public bool FlagSnmpV3UserNameSet { get; set; }
         public Guid ID { get; set; }
-        public string PjlPassword { get; set; }
-        public string SnmpV1GetCommunityName { get; set; }
-        public string SnmpV1SetCommunityName { get; set; }
-        public string SnmpV3AuthenticationPassword { get; set; }
+        public string PjlPassword { get; set; } = String.Empty;
+        public string SnmpV1GetCommunityName { get; set; } = String.Empty;
+        public string SnmpV1SetCommunityName { get; set; } = String.Empty;
+        public string SnmpV3AuthenticationPassword { get; set; } = String.Empty;
         public Common.LSSnmpV3AuthenticationProtocolType SnmpV3AuthenticationProtocol { get; set; }
-        public string SnmpV3PrivacyPassword { get; set; }
+        public string SnmpV3PrivacyPassword { get; set; } = String.Empty;
         public Common.LSSnmpV3PrivacyProtocolType SnmpV3PrivacyProtocol { get; set; }
-        public string SnmpV3UserName { get; set; }
+        public string SnmpV3UserName { get; set; } = String.Empty;
         public Common.State State { get; set; }
     }
 }

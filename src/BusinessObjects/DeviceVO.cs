@@ -20,20 +20,20 @@ namespace BusinessObjects
         public CredentialsVO CredentialsVO { get; set; }
         public Common.CredentialType Credentialtype { get; set; }
         public long DBVersion { get; set; }
-        public string DeviceFWVersion { get; set; }
-        public string DeviceHostName { get; set; }
+        public string DeviceFWVersion { get; set; } = String.Empty;
+        public string DeviceHostName { get; set; } = String.Empty;
         public Common.LSCredentialStatus DiskEncryptionCredentialWorks { get; set; }
         public DateTime DiskEncryptionCredentialWorksWhen { get; set; }
         public bool EnforceSslCertifcateValidation { get; set; }
         public Common.LSSupportedStatus FWIsSupported { get; set; }
-        public string GroupMembership { get; set; }
+        public string GroupMembership { get; set; } = String.Empty;
         public bool HasCredentialsSet { get; set; }
         public DateTime HasCredentialsSetWhen { get; set; }
         public Common.LSCredentialStatus HasValidCredentials { get; set; }
-        public string HostName { get; set; }
+        public string HostName { get; set; } = String.Empty;
         public bool HostnameResolutionFailed { get; set; }
         public Guid ID { get; set; }
-        public string IPAddress { get; set; }
+        public string IPAddress { get; set; } = String.Empty;
         public bool IsAuthorized { get; set; }
         public DateTime IsAuthorizedWhen { get; set; }
         public bool IsCredentialRetryRequired { get; set; }
@@ -44,24 +44,24 @@ namespace BusinessObjects
         public bool IsNewDevice { get; set; }
         public DateTime IsSupportedUpdatedWhen { get; set; }
         public DateTime LastAssessed { get; set; }
-        public string LastAssessedPolicyName { get; set; }
+        public string LastAssessedPolicyName { get; set; } = String.Empty;
         public DateTime LastChangedWhen { get; set; }
-        public string MacAddress { get; set; }
+        public string MacAddress { get; set; } = String.Empty;
         public Common.MaxAssessmentStatus MaxAssessmentStatus { get; set; }
-        public string Model { get; set; }
+        public string Model { get; set; } = String.Empty;
         public Common.LSSupportedStatus ModelIsSupported { get; set; }
-        public string Name { get; set; }
-        public string NetworkAddress { get; set; }
+        public string Name { get; set; } = String.Empty;
+        public string NetworkAddress { get; set; } = String.Empty;
         public Common.LSSupportedStatus NetworkFWIsSupported { get; set; }
-        public string NetworkFWVersion { get; set; }
-        public string NetworkModel { get; set; }
+        public string NetworkFWVersion { get; set; } = String.Empty;
+        public string NetworkModel { get; set; } = String.Empty;
         public Common.LSSupportedStatus NetworkModelIsSupported { get; set; }
         public bool NotLicensedForAssessmentError { get; set; }
         public int NumberRecommendations { get; set; }
         public Common.LSCredentialStatus PjlCredentialWorks { get; set; }
         public DateTime PjlCredentialWorksWhen { get; set; }
         public int Port { get; set; }
-        public string SerialNumber { get; set; }
+        public string SerialNumber { get; set; } = String.Empty;
         public ServerReferenceVO ServerRefVO { get; set; }
         public Common.LSCredentialStatus SnmpV1ReadWorks { get; set; }
         public DateTime SnmpV1ReadWorksWhen { get; set; }

@@ -9,12 +9,12 @@ namespace BusinessObjects
     {
         public long DBVersion { get; set; }
         public Common.DiscoveryTaskType DiscoveryType { get; set; }
-        public string EndIPRange { get; set; }
+        public string EndIPRange { get; set; } = String.Empty;
         public Guid GroupID { get; set; }
         public int Hops { get; set; }
         public Guid ID { get; set; }
-        public string IPAddresses { get; set; }
-        public string StartIPRange { get; set; }
+        public string IPAddresses { get; set; } = String.Empty;
+        public string StartIPRange { get; set; } = String.Empty;
         public Common.State State { get; set; }
     }
 }

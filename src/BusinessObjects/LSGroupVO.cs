@@ -9,14 +9,14 @@ namespace BusinessObjects
     {
         public long DBVersion { get; set; }
         public QueryFilterDeviceVO FilterVO { get; set; }
-        public string GroupFilterCriteria { get; set; }
+        public string GroupFilterCriteria { get; set; } = String.Empty;
         public Common.GroupType GroupType { get; set; }
         public bool HasChildren { get; set; }
         public Guid ID { get; set; }
         public bool IsAutoGroup { get; set; }
-        public string Name { get; set; }
+        public string Name { get; set; } = String.Empty;
         public Guid ParentID { get; set; }
-        public string ParentName { get; set; }
+        public string ParentName { get; set; } = String.Empty;
         public Common.State State { get; set; }
     }
 }

@@ -10,8 +10,8 @@ namespace BusinessObjects
         public long DBVersion { get; set; }
         public Guid ID { get; set; }
         public Common.SeverityType PLSeverity { get; set; }
-        public string PolicyLabelName { get; set; }
+        public string PolicyLabelName { get; set; } = String.Empty;
         public Common.RemediationType Remediation { get; set; }
-        public string UsageReferenceName { get; set; }
+        public string UsageReferenceName { get; set; } = String.Empty;
     }
 }

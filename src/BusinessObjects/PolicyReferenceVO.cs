@@ -10,8 +10,8 @@ namespace BusinessObjects
         public long DBVersion { get; set; }
         public Guid ID { get; set; }
         public Guid PolicyDBRef { get; set; }
-        public string PolicyName { get; set; }
-        public string PolicySetId { get; set; }
-        public string Version { get; set; }
+        public string PolicyName { get; set; } = String.Empty;
+        public string PolicySetId { get; set; } = String.Empty;
+        public string Version { get; set; } = String.Empty;
     }
 }

@@ -8,7 +8,7 @@ namespace BusinessObjects
     public class PolicyVO
     {
         public PolicyMetaDataVO PolicyMetaDataVO { get; set; } = new PolicyMetaDataVO();
-        public string PolicyXML { get; set; }
+        public string PolicyXML { get; set; } = String.Empty;
 
         /// <summary>
         /// Copies the policy and its meta data from another policy VO; the version only when copyVersionFlag is set

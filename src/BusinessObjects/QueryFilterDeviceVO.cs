@@ -8,6 +8,6 @@ namespace BusinessObjects
     public class QueryFilterDeviceVO : QueryFilterVO
     {
         public Guid GroupID { get; set; }
-        public string GroupName { get; set; }
+        public string GroupName { get; set; } = String.Empty;
     }
 }

@@ -12,7 +12,7 @@ namespace BusinessObjects
         public Common.ItemId AssessmentItemId { get; set; }
         public long DBVersion { get; set; }
         public DateTime Date { get; set; }
-        public string DeviceName { get; set; }
+        public string DeviceName { get; set; } = String.Empty;
         public DeviceReferenceVO DeviceRefVO { get; set; }
         public Guid ID { get; set; }
         public bool IsAccepted { get; set; }

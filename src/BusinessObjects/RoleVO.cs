@@ -11,7 +11,7 @@ namespace BusinessObjects
         public IList<System.Security.Principal.SecurityIdentifier> AllowedUsers { get; set; } = new List<System.Security.Principal.SecurityIdentifier>();
         public long DBVersion { get; set; }
         public Guid ID { get; set; }
-        public string Name { get; set; }
+        public string Name { get; set; } = String.Empty;
         public PermissionSetVO PermissionSetVO { get; set; }
         public Common.State State { get; set; }
     }

@@ -15,17 +15,17 @@ namespace BusinessObjects
         public bool GeneratePassedRecommendations { get; set; }
         public Guid GlobalCredentialID { get; set; }
         public Common.HdapAuthenticationMode HdapAuthenticationMode { get; set; }
-        public string HdapConnectCertThumbprint { get; set; }
+        public string HdapConnectCertThumbprint { get; set; } = String.Empty;
         public int HdapConnectPortNumber { get; set; }
         public Guid ID { get; set; }
         public DateTime LastTimeConnectedToLicenseServer { get; set; }
-        public string LicenseSecurityToken { get; set; }
-        public string LicenseServerAddress { get; set; }
+        public string LicenseSecurityToken { get; set; } = String.Empty;
+        public string LicenseServerAddress { get; set; } = String.Empty;
         public Common.LicenseServerConnectionStatus LicenseServerConnectionStatus { get; set; }
-        public string LicenseServerEndPoint { get; set; }
+        public string LicenseServerEndPoint { get; set; } = String.Empty;
         public int LicenseServerPortNumber { get; set; }
-        public string LicenseServerSecurityToken { get; set; }
-        public string LicenseSession { get; set; }
+        public string LicenseServerSecurityToken { get; set; } = String.Empty;
+        public string LicenseSession { get; set; } = String.Empty;
         public int NumberDaysUntilLicenseExpire { get; set; }
         public int NumberLicensesAssigned { get; set; }
         public int NumberLicensesAvailable { get; set; }
@@ -34,16 +34,16 @@ namespace BusinessObjects
         public bool ReportOnly { get; set; }
         public bool ResolveIpToHostName { get; set; }
         public ServerVO ServerVO { get; set; }
-        public string SmtpDomain { get; set; }
+        public string SmtpDomain { get; set; } = String.Empty;
         public bool SmtpEnableSSL { get; set; }
-        public string SmtpFromAddress { get; set; }
-        public string SmtpPassword { get; set; }
+        public string SmtpFromAddress { get; set; } = String.Empty;
+        public string SmtpPassword { get; set; } = String.Empty;
         public int SmtpPort { get; set; }
-        public string SmtpRecipients { get; set; }
-        public string SmtpServer { get; set; }
-        public string SmtpSubjectLine { get; set; }
+        public string SmtpRecipients { get; set; } = String.Empty;
+        public string SmtpServer { get; set; } = String.Empty;
+        public string SmtpSubjectLine { get; set; } = String.Empty;
         public bool SmtpUseDefaultCredentials { get; set; }
-        public string SmtpUsername { get; set; }
+        public string SmtpUsername { get; set; } = String.Empty;
         public Common.State State { get; set; }
         public bool UseHdapListener { get; set; }
     }

@@ -9,8 +9,8 @@ namespace BusinessObjects
     {
         public long DBVersion { get; set; }
         public Guid ID { get; set; }
-        public string ServerAddress { get; set; }
+        public string ServerAddress { get; set; } = String.Empty;
         public Guid ServerDBRef { get; set; }
-        public string ServerName { get; set; }
+        public string ServerName { get; set; } = String.Empty;
     }
 }

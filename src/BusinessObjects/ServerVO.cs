@@ -8,19 +8,19 @@ namespace BusinessObjects
     /// </summary>
     public class ServerVO
     {
-        public string Address { get; set; }
+        public string Address { get; set; } = String.Empty;
         public IList<ServerVO> ChildrenVO { get; set; } = new List<ServerVO>();
         public long DBVersion { get; set; }
-        public string Hostname { get; set; }
+        public string Hostname { get; set; } = String.Empty;
         public Guid ID { get; set; }
-        public string IPV4SubNetMask { get; set; }
+        public string IPV4SubNetMask { get; set; } = String.Empty;
         public DateTime LastAttemptedConnectionTime { get; set; }
         public DateTime LastSuccessfulConnectionTime { get; set; }
-        public string Name { get; set; }
+        public string Name { get; set; } = String.Empty;
         public int RetryCount { get; set; }
         public Common.ServerRole Role { get; set; }
         public Common.ServerConnectionStatus ServerConnectionStatus { get; set; }
         public Common.State State { get; set; }
-        public string URL { get; set; }
+        public string URL { get; set; } = String.Empty;
     }
 }

@@ -10,7 +10,7 @@ namespace BusinessObjects
         public long DBVersion { get; set; }
         public Guid ID { get; set; }
         public Common.State State { get; set; }
-        public string TableAndFieldName { get; set; }
+        public string TableAndFieldName { get; set; } = String.Empty;
         public Common.LSSortOrder Type { get; set; }
     }
 }

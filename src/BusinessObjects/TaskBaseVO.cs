@@ -13,13 +13,13 @@ namespace BusinessObjects
         public long DBVersion { get; set; }
         public IDictionary<string, Guid> DevicesRemaining { get; set; } = new Dictionary<string, Guid>();
         public DiscoveryVO DiscoveryVO { get; set; }
-        public string ErrorMessage { get; set; }
+        public string ErrorMessage { get; set; } = String.Empty;
         public Guid ID { get; set; }
         public DateTime LastRunDate { get; set; }
-        public string Name { get; set; }
+        public string Name { get; set; } = String.Empty;
         public DateTime NextRunDate { get; set; }
         public Guid ParentID { get; set; }
-        public string ParentName { get; set; }
+        public string ParentName { get; set; } = String.Empty;
         public QueryFilterDeviceVO QueryFilterDeviceVO { get; set; }
         public IList<Guid> RecommendationIDs { get; set; } = new List<Guid>();
         public int RunCount { get; set; }
@@ -30,7 +30,7 @@ namespace BusinessObjects
         public ServerReferenceVO ServerRefVO { get; set; }
         public Common.State State { get; set; }
         public DataObjects.TaskStatus Status { get; set; }
-        public string StatusMessage { get; set; }
+        public string StatusMessage { get; set; } = String.Empty;
         public Common.TaskJob TaskJob { get; set; }
         public Common.TaskProcessingStep TaskProcessingStep { get; set; }
         public Common.TaskType TaskType { get; set; }

@@ -8,7 +8,7 @@ namespace BusinessObjects
     public class TaskInfoVO
     {
         public Guid Guid { get; set; }
-        public string Name { get; set; }
+        public string Name { get; set; } = String.Empty;
         public DateTime StartTime { get; set; }
         public DataObjects.TaskStatus Status { get; set; }
     }

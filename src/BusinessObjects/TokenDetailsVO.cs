@@ -12,7 +12,7 @@ namespace BusinessObjects
         public DateTime ExpiryTime { get; set; }
         public Guid ID { get; set; }
         public Common.State State { get; set; }
-        public string Token { get; set; }
+        public string Token { get; set; } = String.Empty;
         public Common.TokenType TokenType { get; set; }
         public Common.TokenUsageType TokenUsageType { get; set; }
     }

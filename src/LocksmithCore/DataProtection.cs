@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -18,7 +17,7 @@ namespace LocksmithCore
         private static readonly byte[] obfuscationMask = Encoding.UTF8.GetBytes("Locksmith.DataProtection");
 
         /// <summary>
-        /// Encrypts a string with the key derived from the pass phrase and the salt; returns base64
+        /// Encrypts a string with the key and vector derived from the pass phrase and the salt; returns base64
         /// </summary>
         public static string Encrypt(string plainText, string passPhrase, string saltValue)
         {
@@ -27,18 +26,10 @@ namespace LocksmithCore
                 return null;
             }
             using (Aes aes = CreateAes(passPhrase, saltValue))
+            using (ICryptoTransform encryptor = aes.CreateEncryptor())
             {
-                aes.GenerateIV();
-                using (MemoryStream stream = new MemoryStream())
-                {
-                    stream.Write(aes.IV, 0, aes.IV.Length);
-                    using (CryptoStream crypto = new CryptoStream(stream, aes.CreateEncryptor(), CryptoStreamMode.Write))
-                    {
-                        byte[] plainBytes = Encoding.UTF8.GetBytes(plainText);
-                        crypto.Write(plainBytes, 0, plainBytes.Length);
-                    }
-                    return Convert.ToBase64String(stream.ToArray());
-                }
+                byte[] plainBytes = Encoding.UTF8.GetBytes(plainText);
+                return Convert.ToBase64String(encryptor.TransformFinalBlock(plainBytes, 0, plainBytes.Length));
             }
         }
 
@@ -53,15 +44,9 @@ namespace LocksmithCore
             }
             byte[] cipherBytes = Convert.FromBase64String(cipherText);
             using (Aes aes = CreateAes(passPhrase, saltValue))
+            using (ICryptoTransform decryptor = aes.CreateDecryptor())
             {
-                byte[] iv = new byte[aes.BlockSize / 8];
-                Array.Copy(cipherBytes, iv, iv.Length);
-                aes.IV = iv;
-                using (ICryptoTransform decryptor = aes.CreateDecryptor())
-                {
-                    byte[] plainBytes = decryptor.TransformFinalBlock(cipherBytes, iv.Length, cipherBytes.Length - iv.Length);
-                    return Encoding.UTF8.GetString(plainBytes);
-                }
+                return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(cipherBytes, 0, cipherBytes.Length));
             }
         }
 
@@ -128,9 +113,10 @@ namespace LocksmithCore
         private static Aes CreateAes(string passPhrase, string saltValue)
         {
             byte[] salt = SHA256.HashData(Encoding.UTF8.GetBytes(saltValue ?? String.Empty));
-            byte[] key = Rfc2898DeriveBytes.Pbkdf2(passPhrase ?? String.Empty, salt, KEY_ITERATIONS, HashAlgorithmName.SHA256, 32);
+            byte[] keyAndVector = Rfc2898DeriveBytes.Pbkdf2(passPhrase ?? String.Empty, salt, KEY_ITERATIONS, HashAlgorithmName.SHA256, 48);
             Aes aes = Aes.Create();
-            aes.Key = key;
+            aes.Key = keyAndVector[..32];
+            aes.IV = keyAndVector[32..];
             return aes;
         }
     }

@@ -77,10 +77,15 @@ namespace DataObjects.Tests
             IList left = new DBSession().GetList(typeof(Server), "Hostname", "del-" + tag);
             Assert.Equal("keep", ((Server)Assert.Single(left)).Name);
 
-            Server other = SavedServer("other", "del2-" + tag, 1);
-            new Server().DeleteAll("Server", "Hostname", "del2-" + tag, false);
-            Assert.Single(new DBSession().GetList(typeof(Server), "Hostname", "del2-" + tag));
-            Assert.Empty(new DBSession().GetList(typeof(Server), "Hostname", "del-" + tag));
+            foreach (string name in new[] { "a-" + tag, "b-" + tag })
+            {
+                SortFilter sortFilter = new SortFilter();
+                sortFilter.TableAndFieldName = name;
+                sortFilter.Save();
+            }
+            new SortFilter().DeleteAll("SortFilter", "TableAndFieldName", "a-" + tag, false);
+            Assert.Single(new DBSession().GetList(typeof(SortFilter), "TableAndFieldName", "a-" + tag));
+            Assert.Empty(new DBSession().GetList(typeof(SortFilter), "TableAndFieldName", "b-" + tag));
         }
     }
 }

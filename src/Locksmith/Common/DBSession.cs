@@ -381,7 +381,7 @@ namespace DataObjects
 
                 taskList = dbsCall.GetListIn(typeof(ScheduledTask),
                                           "State", (State)(int)State.active,
-                                          DB_COLUMN_TASK_TYPE, taskJob,
+                                          "TaskJob", taskJob,
                                           "Status", statusList);
 
                 if (taskList == null || taskList.Count == 0)
