@@ -7,7 +7,7 @@ namespace BusinessObjects
     /// </summary>
     public class DeviceReferenceVO
     {
-        public ConnectionReferenceVO ConnectionRefVO { get; set; }
+        public ConnectionReferenceVO ConnectionRefVO { get; set; } = new ConnectionReferenceVO();
         public long DBVersion { get; set; }
         public Guid DeviceDBRef { get; set; }
         public Guid ID { get; set; }

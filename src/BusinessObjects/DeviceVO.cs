@@ -8,7 +8,7 @@ namespace BusinessObjects
     /// </summary>
     public class DeviceVO
     {
-        public ConnectionReferenceVO ActiveConnectionRefVO { get; set; }
+        public ConnectionReferenceVO ActiveConnectionRefVO { get; set; } = new ConnectionReferenceVO();
         public Common.LSCredentialStatus AdminCredentialWorks { get; set; }
         public DateTime AdminCredentialWorksWhen { get; set; }
         public Common.LSCredentialStatus BootLoaderCredentialWorks { get; set; }
@@ -17,7 +17,7 @@ namespace BusinessObjects
         public IList<ConnectionVO> ConnectionVOs { get; set; } = new List<ConnectionVO>();
         public Common.ConnectivityStatus ConnectivityStatus { get; set; }
         public DateTime CreationTime { get; set; }
-        public CredentialsVO CredentialsVO { get; set; }
+        public CredentialsVO CredentialsVO { get; set; } = new CredentialsVO();
         public Common.CredentialType Credentialtype { get; set; }
         public long DBVersion { get; set; }
         public string DeviceFWVersion { get; set; } = String.Empty;
@@ -62,7 +62,7 @@ namespace BusinessObjects
         public DateTime PjlCredentialWorksWhen { get; set; }
         public int Port { get; set; }
         public string SerialNumber { get; set; } = String.Empty;
-        public ServerReferenceVO ServerRefVO { get; set; }
+        public ServerReferenceVO ServerRefVO { get; set; } = new ServerReferenceVO();
         public Common.LSCredentialStatus SnmpV1ReadWorks { get; set; }
         public DateTime SnmpV1ReadWorksWhen { get; set; }
         public Common.LSCredentialStatus SnmpV1ReadWriteWorks { get; set; }

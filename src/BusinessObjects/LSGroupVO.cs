@@ -8,7 +8,7 @@ namespace BusinessObjects
     public class LSGroupVO
     {
         public long DBVersion { get; set; }
-        public QueryFilterDeviceVO FilterVO { get; set; }
+        public QueryFilterDeviceVO FilterVO { get; set; } = new QueryFilterDeviceVO();
         public string GroupFilterCriteria { get; set; } = String.Empty;
         public Common.GroupType GroupType { get; set; }
         public bool HasChildren { get; set; }

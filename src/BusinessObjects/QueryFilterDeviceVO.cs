@@ -4,10 +4,9 @@ namespace BusinessObjects
 {
     /// <summary>
     /// Value object of the query filter device, handed between the data layer and its callers.
+    /// Its group (GroupID, GroupName) is the one of QueryFilterVO.
     /// </summary>
     public class QueryFilterDeviceVO : QueryFilterVO
     {
-        public Guid GroupID { get; set; }
-        public string GroupName { get; set; } = String.Empty;
     }
 }

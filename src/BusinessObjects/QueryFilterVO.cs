@@ -19,7 +19,7 @@ namespace BusinessObjects
         public bool DeviceCredentialsStatusValid { get; set; }
         public IDictionary<Guid, DBNodeIdenityVO> DeviceIDs { get; set; } = new Dictionary<Guid, DBNodeIdenityVO>();
         public string DeviceName { get; set; } = String.Empty;
-        public DeviceReferenceVO DeviceRefVO { get; set; }
+        public DeviceReferenceVO DeviceRefVO { get; set; } = new DeviceReferenceVO();
         public bool DeviceSupportedStatusError { get; set; }
         public bool DeviceSupportedStatusNoInfo { get; set; }
         public bool DeviceSupportedStatusSuccess { get; set; }
@@ -60,8 +60,8 @@ namespace BusinessObjects
         public bool OnlyIncludeCurrentRecommendations { get; set; }
         public bool Passed { get; set; }
         public IList<Guid> PolicyIDs { get; set; } = new List<Guid>();
-        public PolicyLabelReferenceVO PolicyLabelRefVO { get; set; }
-        public PolicyReferenceVO PolicyRefVO { get; set; }
+        public PolicyLabelReferenceVO PolicyLabelRefVO { get; set; } = new PolicyLabelReferenceVO();
+        public PolicyReferenceVO PolicyRefVO { get; set; } = new PolicyReferenceVO();
         public Common.PolicyStateFilter PolicyStateFilter { get; set; }
         public string QueryName { get; set; } = String.Empty;
         public Common.RecommendationStateFilter RecommendationStateFilter { get; set; }

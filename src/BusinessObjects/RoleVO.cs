@@ -12,7 +12,7 @@ namespace BusinessObjects
         public long DBVersion { get; set; }
         public Guid ID { get; set; }
         public string Name { get; set; } = String.Empty;
-        public PermissionSetVO PermissionSetVO { get; set; }
+        public PermissionSetVO PermissionSetVO { get; set; } = new PermissionSetVO();
         public Common.State State { get; set; }
     }
 }

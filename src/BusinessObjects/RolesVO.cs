@@ -10,7 +10,7 @@ namespace BusinessObjects
         public long DBVersion { get; set; }
         public Guid ID { get; set; }
         public string Name { get; set; } = String.Empty;
-        public PermissionsSetVO RolePermissionSetVO { get; set; }
+        public PermissionsSetVO RolePermissionSetVO { get; set; } = new PermissionsSetVO();
         public Common.State State { get; set; }
         public Common.UserRoleType UserRoleType { get; set; }
     }

@@ -30,10 +30,10 @@ namespace BusinessObjects
         public int NumberLicensesAssigned { get; set; }
         public int NumberLicensesAvailable { get; set; }
         public int NumberLicensesTotal { get; set; }
-        public ServerVO ParentServerVO { get; set; }
+        public ServerVO ParentServerVO { get; set; } = new ServerVO();
         public bool ReportOnly { get; set; }
         public bool ResolveIpToHostName { get; set; }
-        public ServerVO ServerVO { get; set; }
+        public ServerVO ServerVO { get; set; } = new ServerVO();
         public string SmtpDomain { get; set; } = String.Empty;
         public bool SmtpEnableSSL { get; set; }
         public string SmtpFromAddress { get; set; } = String.Empty;
