@@ -1,0 +1,111 @@
+using System;
+using BusinessObjects;
+using Common;
+using DataObjects;
+using Xunit;
+
+namespace DataObjects.Tests
+{
+    [Collection("database")]
+    public class ServerTests
+    {
+        [Fact]
+        public void TheServerConfigurationIsInitializedComparedAndSaved()
+        {
+            ServerConfig config = new ServerConfig();
+            config.Init();
+            Assert.True(config.IsLocksmithServer());
+            Assert.True(config.Server.IsLocksmithServer());
+            Assert.False(config.IsReportOnly());
+            Assert.False(string.IsNullOrEmpty(config.Server.Name));
+            Assert.Contains("Server Configuration", config.BuildDebugInfoString());
+            Assert.False(string.IsNullOrEmpty(config.DebugInfoString()));
+
+            ServerConfigVO changed = VOHelper.CreateServerConfigVO(config);
+            bool restartListener;
+            Assert.False(config.HasPortListenerConfigChanged(changed, out restartListener));
+            Assert.False(config.HasLicensingConfigChanged(changed));
+            changed.UseHdapListener = true;
+            changed.LicenseServerPortNumber = config.LicenseServerPortNumber + 1;
+            Assert.True(config.HasPortListenerConfigChanged(changed, out restartListener));
+            Assert.False(restartListener);
+            Assert.True(config.HasLicensingConfigChanged(changed));
+
+            config.UseHdapListener = true;
+            Assert.True(config.StartSSLListner());
+            changed.HdapAuthenticationMode = HdapAuthenticationMode.SslPassCode;
+            Assert.False(config.HasPortListenerConfigChanged(changed, out restartListener));
+            Assert.True(restartListener);
+
+            config.CopyChangeFromUI(changed, false);
+            Assert.Equal(changed.LicenseServerPortNumber, config.LicenseServerPortNumber);
+            Guid policy = Guid.NewGuid();
+            config.SetActivePolicy(policy);
+            Assert.Equal(policy, config.ActiveHdapPolicyID);
+
+            ServerConfig saved = (ServerConfig)config.SaveWithReturn();
+            ServerConfig loaded = (ServerConfig)BaseDataObjects.Get(saved.ID, typeof(ServerConfig));
+            Assert.Equal(policy, loaded.ActiveHdapPolicyID);
+            Assert.Equal(config.Server.Name, loaded.Server.Name);
+            Assert.Equal(ServerRole.SERVER, loaded.ServerRole);
+        }
+
+        [Fact]
+        public void ServersHoldChildrenRoleAndConnectionStatus()
+        {
+            Server parent = new Server();
+            parent.Name = "parent-" + Guid.NewGuid();
+            Assert.True(parent.IsLocksmithServer());
+            Assert.Equal(ServerConnectionStatus.NotPreviouslyConnected, parent.ServerConnectionStatus);
+            Server child = new Server();
+            child.Name = "child-" + Guid.NewGuid();
+            child.Role = ServerRole.REMOTE;
+            child.RetryCount = 3;
+            child.ResetStatusIndicatingTryingNewConnection();
+            Assert.Equal(0, child.RetryCount);
+            Assert.Equal(ServerConnectionStatus.TryingConnection, child.ServerConnectionStatus);
+            parent.Children.Add(child);
+            parent.Save();
+
+            Server loaded = (Server)BaseDataObjects.Get(parent.ID, typeof(Server));
+            Server loadedChild = Assert.Single(loaded.Children);
+            Assert.False(loadedChild.IsLocksmithServer());
+            Assert.Equal(ServerConnectionStatus.TryingConnection, loadedChild.ServerConnectionStatus);
+            Assert.Equal(child.Name, VOHelper.CreateServerVO(loaded).ChildrenVO[0].Name);
+
+            Server stale = (Server)BaseDataObjects.Get(child.ID, typeof(Server));
+            loadedChild.URL = "https://child.example.invalid";
+            loadedChild.Save();
+            stale.RetryCount = 5;
+            stale.Save();
+            Server merged = (Server)BaseDataObjects.Get(child.ID, typeof(Server));
+            Assert.Equal(5, merged.RetryCount);
+        }
+
+        [Fact]
+        public void RolesHoldTheirPermissions()
+        {
+            Role role = new Role();
+            role.Name = "role-" + Guid.NewGuid();
+            role.PermissionSet.Permissions.Add(new Permission(default(PermissionType), true, false));
+            role.Save();
+            Role loadedRole = (Role)BaseDataObjects.Get(role.ID, typeof(Role));
+            Permission permission = Assert.Single(loadedRole.PermissionSet.Permissions);
+            Assert.True(permission.AllowVisibility);
+            Assert.False(permission.AllowChange);
+
+            Roles roles = new Roles();
+            roles.Name = "roles-" + Guid.NewGuid();
+            roles.PermissionsSet.Permissions.Add(new Permissions(default(PermissionsType)));
+            roles.Save();
+            Roles stale = (Roles)BaseDataObjects.Get(roles.ID, typeof(Roles));
+            Roles loaded = (Roles)BaseDataObjects.Get(roles.ID, typeof(Roles));
+            Assert.Single(loaded.PermissionsSet.Permissions);
+            loaded.Save();
+            stale.Name = roles.Name + "-renamed";
+            stale.Save();
+            Assert.Equal(roles.Name + "-renamed", ((Roles)BaseDataObjects.Get(roles.ID, typeof(Roles))).Name);
+            Assert.Single(VOHelper.CreateUserRolesVO(loaded).RolePermissionSetVO.PermissionVO);
+        }
+    }
+}
