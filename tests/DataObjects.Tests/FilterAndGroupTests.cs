@@ -34,6 +34,7 @@ namespace DataObjects.Tests
             SortFilter sort = new SortFilter();
             sort.TableAndFieldName = "Device.Name";
             filter.AddSortFilter(sort);
+            filter.PolicyLabelRef = new PolicyLabelReference(new PolicyFramework.PolicyLabel { Name = "PLSnmpV1", Severity = (SeverityType)2 });
             filter.SetPLAndPassFilters(true, false, true, false);
             filter.StartTime = DateTime.Now.AddDays(-1);
             filter.CredentialsSetFilter = CredentialsSetFilter.Valid;
@@ -51,6 +52,8 @@ namespace DataObjects.Tests
             Assert.Equal(policyRef.PolicyDBRef, loaded.PolicyRef.PolicyDBRef);
             Assert.Equal("Baseline", loaded.PolicyName);
             Assert.Single(loaded.PolicyIDs);
+            Assert.Equal("PLSnmpV1", loaded.PolicyLabelRef.PolicyLabelName);
+            Assert.Equal((SeverityType)2, loaded.PolicyLabelRef.PLSeverity);
             Assert.Single(loaded.TaskIDs);
             Assert.Single(loaded.AssessmentAndPolicyUniqueIDs);
             Assert.Equal("Device.Name", Assert.Single(loaded.SortFilters).TableAndFieldName);

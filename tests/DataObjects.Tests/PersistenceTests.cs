@@ -37,8 +37,22 @@ namespace DataObjects.Tests
             Assert.Equal("CN123", fresh.SerialNumber);
             Assert.Equal(3, fresh.DBVersion);
 
+            Device found = (Device)BaseDataObjects.Get(typeof(Device), "ID", device.ID, "SerialNumber", "CN123");
+            Assert.Equal(device.ID, found.ID);
+
             fresh.Delete();
             Assert.Throws<ExceptionNotFound>(() => BaseDataObjects.Get(device.ID, typeof(Device)));
+
+            // any object is saved through another one, alone or in a list
+            User user = new User { Name = "saved-through" };
+            new BaseDataObjects().Save(user);
+            Assert.Equal("saved-through", ((User)BaseDataObjects.Get(user.ID, typeof(User))).Name);
+            List<object> users = new List<object> { new User { Name = "u1" }, new User { Name = "u2" }, new User { Name = "u3" } };
+            new BaseDataObjects().Save(users, 2);
+            foreach (User each in users)
+            {
+                Assert.Equal(each.Name, ((User)BaseDataObjects.Get(each.ID, typeof(User))).Name);
+            }
         }
     }
 }

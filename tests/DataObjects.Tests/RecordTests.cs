@@ -49,3 +49,69 @@ namespace DataObjects.Tests
         }
     }
 }
+
+namespace DataObjects.Tests
+{
+    [Collection("database")]
+    public class StoredRecordTests
+    {
+        [Fact]
+        public void AssessmentResultsAndDeviceChangesAreSavedAndReadBack()
+        {
+            DeviceAssessmentLog log = new DeviceAssessmentLog();
+            log.HighestAssessedPLSeverityLevel = (SeverityType)2;
+            log.Save();
+            DeviceAssessmentLog loadedLog = (DeviceAssessmentLog)BaseDataObjects.Get(log.ID, typeof(DeviceAssessmentLog));
+            Assert.Equal(State.NEW, loadedLog.State);
+            loadedLog.ResetStatusAndSeverity();
+            Assert.Equal(SeverityType.NONE, loadedLog.HighestAssessedPLSeverityLevel);
+
+            LabelValue value = new LabelValue(ValueContentsType.unknown, ValueTypeType.unknown);
+            value.Value = "public";
+            ReasonValue reasonValue = new ReasonValue(value);
+            Reason reason = new Reason(default(ReasonId), new Dictionary<ReasonValueName, ReasonValue> { { default(ReasonValueName), reasonValue } },
+                new ItemId("PLSnmpV1") { Usage = "get", Index = 2 }, default(ReasonStatus));
+            reason.Save();
+            Reason loadedReason = (Reason)BaseDataObjects.Get(reason.ID, typeof(Reason));
+            Assert.Equal("get", loadedReason.PolicyItemId.Usage);
+            Assert.Equal(2, loadedReason.PolicyItemId.Index);
+            Assert.Equal("public", loadedReason.ReasonValues[default(ReasonValueName)].LabelValue.ValueAsString());
+
+            DeviceChange change = new DeviceChange();
+            change.TaskName = "nightly";
+            change.FromLabelValue = value;
+            change.ToLabelValue = new LabelValue(value) { Value = "private" };
+            change.Save();
+            DeviceChange loadedChange = (DeviceChange)BaseDataObjects.Get(change.ID, typeof(DeviceChange));
+            Assert.Contains(" from: public to: private", loadedChange.DebugString());
+        }
+
+        [Fact]
+        public void UsersPreferencesAndTokensAreSavedAndReadBack()
+        {
+            User user = new User();
+            user.Name = "alice";
+            user.Save();
+            UserPreference preference = new UserPreference();
+            preference.User = user;
+            preference.PreferenceValue = (PreferenceValue)3;
+            preference.Save();
+            UserPreference loaded = (UserPreference)BaseDataObjects.Get(preference.ID, typeof(UserPreference));
+            Assert.Equal("alice", loaded.User.Name);
+            Assert.Equal((PreferenceValue)3, loaded.PreferenceValue);
+
+            TokenDetails token = new TokenDetails();
+            token.Token = "token-" + Guid.NewGuid();
+            token.ExpiryTime = new DateTime(2030, 1, 1);
+            token.Save();
+            TokenDetails stale = (TokenDetails)BaseDataObjects.Get(token.ID, typeof(TokenDetails));
+            token.CreatedTime = DateTime.Now;
+            token.Save();
+            stale.Token = "renewed";
+            stale.Save();
+            TokenDetails renewed = (TokenDetails)BaseDataObjects.Get(token.ID, typeof(TokenDetails));
+            Assert.Equal("renewed", renewed.Token);
+            Assert.Equal(new DateTime(2030, 1, 1), VOHelper.CreateTokenDetailsVO(renewed).ExpiryTime);
+        }
+    }
+}

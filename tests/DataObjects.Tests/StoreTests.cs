@@ -105,6 +105,7 @@ namespace DataObjects.Tests
             index.LastModified = "2026-11-30";
             index.Save();
             FirmwareIndexFileInfo staleIndex = (FirmwareIndexFileInfo)BaseDataObjects.Get(index.ID, typeof(FirmwareIndexFileInfo));
+            index.TimeStamp = DateTime.Now;
             index.Save();
             staleIndex.LastModified = "2026-12-01";
             staleIndex.Save();
