@@ -111,7 +111,7 @@ namespace DataObjects
 			bool success = true;
 			using (SqlConnection connection = new SqlConnection (connectionString)) {
 				using (SqlCommand command = new SqlCommand (sql, connection)) {
-					command.Parameters.AddWithValue ("@id", Guid.NewGuid ());
+					command.Parameters.AddWithValue ("@id", id);
 					command.Parameters.AddWithValue ("@schemaVersion", versionNumber);
 					try {
 						connection.Open ();

@@ -48,6 +48,10 @@ namespace DataObjects.Tests
             task.Name = first.Name;
             new DBSession().Save(task);
             Assert.Throws<ExceptionDuplicateName>(() => new DBSession().Save(new TaskBase { Name = first.Name }));
+            QueryFilterDevice query = new QueryFilterDevice();
+            query.QueryName = first.Name;
+            new DBSession().Save(query);
+            Assert.Throws<ExceptionDuplicateName>(() => new DBSession().Save(new QueryFilterDevice { QueryName = first.Name }));
             // another kind of object with a name in use is no duplicate
             Server server = new Server();
             server.Name = first.Name;

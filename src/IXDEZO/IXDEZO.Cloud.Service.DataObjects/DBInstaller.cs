@@ -96,7 +96,7 @@ namespace DataObjects
             {
                 BuildConnectionString(hostname, dbName, dbInstanceName, out masterConnectionStr, out locksmithDBConnectionStr);
 
-                Execute(DROP_DB_COMMAND + QuoteName(dbName), locksmithDBConnectionStr);
+                Execute(DROP_DB_COMMAND + QuoteName(dbName), masterConnectionStr);
                 return true;
             }
             catch (Exception )
@@ -116,7 +116,7 @@ namespace DataObjects
             {
                 System.Threading.Thread.Sleep(10000);
                 BuildConnectionString(hostname, dbName, dbInstanceName, out masterConnectionStr, out locksmithDBConnectionStr);
-                Execute(DROP_DB_COMMAND + QuoteName(dbName), locksmithDBConnectionStr);
+                Execute(DROP_DB_COMMAND + QuoteName(dbName), masterConnectionStr);
                 return true;
             }
             catch (Exception )
