@@ -130,6 +130,8 @@ namespace DataObjects.Tests
             Assert.False(mine.IsLocked(2));
             Assert.True(mine.Lock(false, "alice", "session-a"));
             Assert.True(mine.IHaveLock("session-a"));
+            // the lock is read from the stored policy, not from the copy asking
+            Assert.Equal("alice", policy.GetLockInfo().who);
 
             PolicyDB theirs = (PolicyDB)BaseDataObjects.Get(policy.ID, typeof(PolicyDB));
             Assert.Equal("alice", theirs.GetLockInfo().who);
