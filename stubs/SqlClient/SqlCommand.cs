@@ -174,10 +174,6 @@ namespace System.Data.SqlClient
         {
             string database = connection == null ? null : connection.Database;
             inner.CommandText = TSql.Translate(commandText, database);
-            if (TSql.DropsDatabase(inner.CommandText))
-            {
-                NpgsqlConnection.ClearAllPools();
-            }
             foreach (NpgsqlParameter parameter in inner.Parameters)
             {
                 if (parameter.Value is DateTime)

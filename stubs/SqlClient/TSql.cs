@@ -89,12 +89,6 @@ namespace System.Data.SqlClient
             return text;
         }
 
-        /// <summary>True when the (translated) command drops a database</summary>
-        public static bool DropsDatabase(string sql)
-        {
-            return DroppedDatabase(sql) != null;
-        }
-
         /// <summary>The name of the database the (translated) command drops, or null</summary>
         public static string DroppedDatabase(string sql)
         {
