@@ -45,6 +45,8 @@ namespace DataObjects.Tests
             Assert.Single(device.Connections);
             Assert.False(device.IsActiveConnectionSet());
             Assert.Equal("10.0.0.7", device.IPAddress);
+            device.RemoveConnection(new Connection("00112233AABB", "10.0.0.7"));
+            Assert.Empty(device.Connections);
 
             Assert.Throws<ArgumentException>(() => device.AddOrMergeConnection(new Connection("12", "10.0.0.8"), true, true, false));
             Assert.Throws<ArgumentException>(() => device.AddOrMergeConnection(new Connection("001122334466", "not an address!", "bad host!"), true, false, false));
