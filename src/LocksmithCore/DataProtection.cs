@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -15,6 +16,8 @@ namespace LocksmithCore
     {
         private const int KEY_ITERATIONS = 10000;
         private static readonly byte[] obfuscationMask = Encoding.UTF8.GetBytes("Locksmith.DataProtection");
+        // the key and vector derived once per pass phrase and salt: every stored secret is read and written with them
+        private static readonly ConcurrentDictionary<string, byte[]> derivedKeys = new ConcurrentDictionary<string, byte[]>();
 
         /// <summary>
         /// Encrypts a string with the key and vector derived from the pass phrase and the salt; returns base64
@@ -112,8 +115,9 @@ namespace LocksmithCore
 
         private static Aes CreateAes(string passPhrase, string saltValue)
         {
-            byte[] salt = SHA256.HashData(Encoding.UTF8.GetBytes(saltValue ?? String.Empty));
-            byte[] keyAndVector = Rfc2898DeriveBytes.Pbkdf2(passPhrase ?? String.Empty, salt, KEY_ITERATIONS, HashAlgorithmName.SHA256, 48);
+            byte[] keyAndVector = derivedKeys.GetOrAdd((passPhrase ?? String.Empty) + "\0" + (saltValue ?? String.Empty), _ =>
+                Rfc2898DeriveBytes.Pbkdf2(passPhrase ?? String.Empty, SHA256.HashData(Encoding.UTF8.GetBytes(saltValue ?? String.Empty)),
+                    KEY_ITERATIONS, HashAlgorithmName.SHA256, 48));
             Aes aes = Aes.Create();
             aes.Key = keyAndVector[..32];
             aes.IV = keyAndVector[32..];
