@@ -169,7 +169,8 @@ namespace System.Data.SqlClient
             base.Dispose(disposing);
         }
 
-        /// <summary>Translates the command text and hands the DateTimes on as timestamps without time zone</summary>
+        /// <summary>Translates the command text, hands the DateTimes on as timestamps without time zone and the strings
+        /// untyped, so that PostgreSQL takes them as the column's type as SQL Server converts them</summary>
         private NpgsqlCommand Ready()
         {
             string database = connection == null ? null : connection.Database;
@@ -180,6 +181,10 @@ namespace System.Data.SqlClient
                 {
                     parameter.NpgsqlDbType = NpgsqlDbType.Timestamp;
                     parameter.Value = DateTime.SpecifyKind((DateTime)parameter.Value, DateTimeKind.Unspecified);
+                }
+                else if (parameter.Value is string)
+                {
+                    parameter.NpgsqlDbType = NpgsqlDbType.Unknown;
                 }
             }
             return inner;

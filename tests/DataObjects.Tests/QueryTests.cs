@@ -76,6 +76,11 @@ namespace DataObjects.Tests
             new DBSession().DeleteAll("Server", "Name", "drop", true);
             IList left = new DBSession().GetList(typeof(Server), "Hostname", "del-" + tag);
             Assert.Equal("keep", ((Server)Assert.Single(left)).Name);
+            // a number column is compared with the value given as text
+            int retryCount = new Random().Next(1000, int.MaxValue);
+            SavedServer("by number", "del-" + tag, retryCount);
+            new Server().DeleteAll("Server", "RetryCount", retryCount.ToString(), true);
+            Assert.Equal("keep", ((Server)Assert.Single(new DBSession().GetList(typeof(Server), "Hostname", "del-" + tag))).Name);
 
             foreach (string name in new[] { "a-" + tag, "b-" + tag })
             {

@@ -174,7 +174,18 @@ namespace DataObjects.Tests
             credentials.AdminPassword = "admin-secret";
             credentials.SnmpV3PrivacyPassword = "privacy-secret";
             credentials.Save();
-            Assert.DoesNotContain("admin-secret", (string)Column("CredentialsTable", "DBAdminPassword", credentials.ID));
+            using (SqlConnection connection = new SqlConnection(database.ConnectionString))
+            using (SqlCommand command = new SqlCommand("select * from dbo.CredentialsTable where ID = @id", connection))
+            {
+                connection.Open();
+                command.Parameters.AddWithValue("@id", credentials.ID);
+                SqlDataReader row = command.ExecuteReader();
+                Assert.True(row.Read());
+                for (int i = 0; i < row.FieldCount; i++)
+                {
+                    Assert.DoesNotContain("-secret", row.GetValue(i).ToString());
+                }
+            }
             Credentials back = (Credentials)BaseDataObjects.Get(credentials.ID, typeof(Credentials));
             Assert.Equal("admin-secret", back.AdminPassword);
             Assert.Equal("privacy-secret", back.SnmpV3PrivacyPassword);
