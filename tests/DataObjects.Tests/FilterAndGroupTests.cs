@@ -116,6 +116,17 @@ namespace DataObjects.Tests
             Assert.True(loadedRoot.FindLSGroupAndParent(room.GroupID, loadedRoot, out parent, out target));
             Assert.True(target.Filter.DeviceIDs.ContainsKey(printer));
 
+            // a stale tree is merged with its sub-groups into the fresh rows
+            LSGroups staleGroups = (LSGroups)BaseDataObjects.Get(groups.ID, typeof(LSGroups));
+            LSGroup other = new LSGroup(GroupType.RootUserGroup, "Users", Guid.Empty, string.Empty, new QueryFilterDeviceVO(), true);
+            loadedGroups.Groups.Add(other.GroupID, other);
+            loadedGroups.Save();
+            staleGroups.Groups[root.GroupID].Children[floor.GroupID].Name = "Floor 5";
+            staleGroups.Save();
+            Assert.Equal("Floor 5", ((LSGroup)BaseDataObjects.Get(floor.ID, typeof(LSGroup))).Name);
+            loadedGroups = (LSGroups)BaseDataObjects.Get(groups.ID, typeof(LSGroups));
+            loadedRoot = loadedGroups.Groups[root.GroupID];
+
             LSGroup loadedFloor = loadedRoot.Children[floor.GroupID];
             loadedFloor.DeleteNodeAndAllChildrenAndSave(loadedFloor);
             LSGroup deletedRoom = (LSGroup)BaseDataObjects.Get(room.ID, typeof(LSGroup));

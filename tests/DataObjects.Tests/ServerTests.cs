@@ -48,6 +48,18 @@ namespace DataObjects.Tests
             Assert.Equal(policy, loaded.ActiveHdapPolicyID);
             Assert.Equal(config.Server.Name, loaded.Server.Name);
             Assert.Equal(ServerRole.SERVER, loaded.ServerRole);
+
+            // a stale copy whose server has a child is merged into the fresh row and handed back stored
+            loaded.Server.Children.Add(new Server { Name = "child-" + Guid.NewGuid() });
+            loaded.SaveWithReturn();
+            ServerConfig stale = (ServerConfig)BaseDataObjects.Get(saved.ID, typeof(ServerConfig));
+            ServerConfig fresh = (ServerConfig)BaseDataObjects.Get(saved.ID, typeof(ServerConfig));
+            fresh.SmtpServer = "smtp.example.invalid";
+            fresh.SaveWithReturn();
+            stale.SmtpPort = 2525;
+            ServerConfig retried = (ServerConfig)stale.SaveWithReturn();
+            Assert.Equal(2525, retried.SmtpPort);
+            Assert.Equal(2525, ((ServerConfig)BaseDataObjects.Get(saved.ID, typeof(ServerConfig))).SmtpPort);
         }
 
         [Fact]
@@ -80,6 +92,18 @@ namespace DataObjects.Tests
             stale.Save();
             Server merged = (Server)BaseDataObjects.Get(child.ID, typeof(Server));
             Assert.Equal(5, merged.RetryCount);
+
+            // a stale parent is merged with its child into the fresh rows
+            Server staleParent = (Server)BaseDataObjects.Get(parent.ID, typeof(Server));
+            loaded = (Server)BaseDataObjects.Get(parent.ID, typeof(Server));
+            loaded.URL = "https://parent.example.invalid";
+            loaded.Save();
+            staleParent.RetryCount = 7;
+            staleParent.Children[0].RetryCount = 8;
+            staleParent.Save();
+            merged = (Server)BaseDataObjects.Get(parent.ID, typeof(Server));
+            Assert.Equal(7, merged.RetryCount);
+            Assert.Equal(8, Assert.Single(merged.Children).RetryCount);
         }
 
         [Fact]
