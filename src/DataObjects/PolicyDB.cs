@@ -276,7 +276,7 @@ namespace DataObjects
         public virtual Guid ID
         {
             get { return (id); }
-            set { id = value; }
+            set { id = value; this.PolicyVO.PolicyMetaDataVO.ID = value; }
         }
         // Optimistic lock version number.
         public virtual long DBVersion

@@ -147,7 +147,12 @@ namespace DataObjects.Tests
             Assert.False(theirs.IsLocked(2));
             Assert.True(theirs.Lock(true, "bob", "session-b"));
 
-            PolicyMetaData metaData = new PolicyMetaData(new BusinessObjects.PolicyMetaDataVO { ID = policy.ID });
+            // a policy rebuilt from the VO of the stored one updates it and finds its lock
+            PolicyDB edited = new PolicyDB(((PolicyDB)BaseDataObjects.Get(policy.ID, typeof(PolicyDB))).PolicyVO);
+            edited.Version = "2";
+            edited.Save();
+            Assert.Equal("2", ((PolicyDB)BaseDataObjects.Get(policy.ID, typeof(PolicyDB))).Version);
+            PolicyMetaData metaData = new PolicyMetaData(edited.PolicyVO.PolicyMetaDataVO);
             Assert.Equal("bob", metaData.GetLockInfo().who);
 
             PolicyDB deleted = (PolicyDB)BaseDataObjects.Get(policy.ID, typeof(PolicyDB));
