@@ -93,21 +93,6 @@ namespace System.Data.SqlClient
             Prepare();
         }
 
-        public override DataTable GetSchema()
-        {
-            return inner.GetSchema();
-        }
-
-        public override DataTable GetSchema(string collectionName)
-        {
-            return inner.GetSchema(collectionName);
-        }
-
-        public override DataTable GetSchema(string collectionName, string[] restrictionValues)
-        {
-            return inner.GetSchema(collectionName, restrictionValues);
-        }
-
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
         {
             return inner.BeginTransaction(isolationLevel);

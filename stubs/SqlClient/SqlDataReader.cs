@@ -44,7 +44,6 @@ namespace System.Data.SqlClient
         public override object GetValue(int ordinal) { return inner.GetValue(ordinal); }
         public override int GetValues(object[] values) { return inner.GetValues(values); }
         public override bool IsDBNull(int ordinal) { return inner.IsDBNull(ordinal); }
-        public override DataTable GetSchemaTable() { return inner.GetSchemaTable(); }
         public override bool NextResult() { return inner.NextResult(); }
         public override bool Read() { return inner.Read(); }
         public override IEnumerator GetEnumerator() { return ((IEnumerable)inner).GetEnumerator(); }

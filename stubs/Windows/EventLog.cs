@@ -8,7 +8,6 @@ namespace System.Diagnostics
     public enum EventLogEntryType
     {
         Error = 1,
-        Warning = 2,
         Information = 4
     }
 
@@ -24,9 +23,6 @@ namespace System.Diagnostics
             {
                 case EventLogEntryType.Error:
                     Common.LocksmithLog.ServiceLogger.Error(entry);
-                    break;
-                case EventLogEntryType.Warning:
-                    Common.LocksmithLog.ServiceLogger.Warn(entry);
                     break;
                 default:
                     Common.LocksmithLog.ServiceLogger.Info(entry);

@@ -10,7 +10,6 @@ namespace System.Security.Cryptography
     /// </summary>
     public enum DataProtectionScope
     {
-        CurrentUser = 0,
         LocalMachine = 1
     }
 
