@@ -70,6 +70,12 @@ namespace DataObjects.Tests
             Assert.Equal(Math.Min(31, DateTime.DaysInMonth(next.Year, next.Month)), next.Day);
             Assert.Equal(new TimeSpan(6, 15, 0), next.TimeOfDay);
             Assert.InRange(next, now.AddDays(-1), now.AddMonths(2));
+
+            // this month's run while it is ahead, else next month's
+            DateTime ahead = now.Date.AddHours(now.Hour).AddMinutes(now.Minute + 2);
+            Assert.Equal(ahead, NextRun(RepeatCycle.CICLE_MONTHLY, new DateTime(2020, 1, ahead.Day, ahead.Hour, ahead.Minute, 0)));
+            DateTime passed = now.Date.AddHours(now.Hour).AddMinutes(now.Minute - 1);
+            Assert.Equal(passed.AddMonths(1), NextRun(RepeatCycle.CICLE_MONTHLY, new DateTime(2020, 1, passed.Day, passed.Hour, passed.Minute, 0)));
         }
 
         [Fact]
