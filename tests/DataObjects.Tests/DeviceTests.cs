@@ -48,6 +48,17 @@ namespace DataObjects.Tests
             device.RemoveConnection(new Connection("00112233AABB", "10.0.0.7"));
             Assert.Empty(device.Connections);
 
+            // the very connection found goes, though unsaved ones share an empty ID
+            device = DeviceWithTwoConnections();
+            device.RemoveConnection("00112233AABB");
+            Assert.Equal("10.0.0.5", Assert.Single(device.Connections).IPAddress);
+            // an address-only connection is no match for another without a host name
+            device = new Device("printer-2");
+            device.AddOrMergeConnection(new Connection("D0D1D2D3D4D5", "10.55.0.1"), true, true, true);
+            device.AddOrMergeConnection(new Connection(string.Empty, "10.55.0.2"), true, false, false);
+            Assert.Equal(2, device.Connections.Count);
+            Assert.Equal("D0D1D2D3D4D5", device.Connections[0].MacAddress.ToUpper());
+
             Assert.Throws<ArgumentException>(() => device.AddOrMergeConnection(new Connection("12", "10.0.0.8"), true, true, false));
             Assert.Throws<ArgumentException>(() => device.AddOrMergeConnection(new Connection("001122334466", "not an address!", "bad host!"), true, false, false));
         }

@@ -119,10 +119,10 @@ namespace DataObjects.Tests
         public void AJetdirectOffCycleReleaseIsNewerThanAnyVersion()
         {
             FirmwareInfo offCycle = new JetdirectFirmwareInfo("a.dld", "VX45", new DateTime(2024, 1, 1), "X");
-            Assert.Equal(-1, offCycle.CompareVersions("V.45.31", new DateTime(2025, 1, 1)));
+            Assert.Equal(1, offCycle.CompareVersions("V.45.31", new DateTime(2025, 1, 1)));
 
             FirmwareInfo library = new JetdirectFirmwareInfo("a.dld", "V.45.31", new DateTime(2024, 1, 1), "X");
-            Assert.Equal(1, library.CompareVersions("Z", new DateTime(2020, 1, 1)));
+            Assert.Equal(-1, library.CompareVersions("Z", new DateTime(2020, 1, 1)));
             Assert.True(library.CompareVersions("V.45.30", new DateTime(2024, 1, 1)) > 0);
         }
     }

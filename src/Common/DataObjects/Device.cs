@@ -645,7 +645,7 @@ namespace DataObjects
             }
             if (found)
             {
-                this.Connections.Remove(connectionToDelete);
+                this.Connections.RemoveAt(new List<Connection>(this.Connections).FindIndex(c => ReferenceEquals(c, connectionToDelete)));
                 if ((this.IsActiveConnectionSet()) && (this.ActiveConnectionRef.EqualsAddresses(new ConnectionReference(connectionToDelete))))
                 {
                     this.ClearActiveConnection();
@@ -750,7 +750,7 @@ namespace DataObjects
                             Common.LocksmithLog.ServiceLogger.Debug("Device - Adding Connection - Found via IP with empty Mac - updated connection: " + conn.ConnectionInfoString());
                             break;
                         }
-                        else if (con.EqualsHostName(c_in))
+                        else if (!c_in.HostName.Equals(string.Empty) && con.EqualsHostName(c_in))
                         {
                             con.MacAddress = c_in.MacAddress;
                             con.Port = c_in.Port;

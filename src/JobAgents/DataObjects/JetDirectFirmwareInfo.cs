@@ -18,14 +18,14 @@ namespace DataObjects
             // Off cycle releases are always considered to be bigger than any version numbers.
             if (IsOffCycleRelease(Version))
             {
-                return -1;
+                return 1;
             }
 
             // Converse: Off cycle release on the device is always considered to be bigger than any 
             // version numbers in the firmware library.
             if (IsOffCycleRelease(deviceVersion))
             {
-                return 1;
+                return -1;
             }
 
             return base.CompareVersions(deviceVersion, deviceDateCode);
