@@ -17,6 +17,8 @@ namespace DataObjects.Tests
             device.AddOrMergeConnection(new Connection("00112233AABB", "10.0.0.6", "p2"), true, true, false);
             device.Credentials.SnmpV3UserName = "admin";
             device.VendorType = VendorType.AEC;
+            device.DeviceHostName = "printer-1.example.invalid";
+            device.IsCredentialRetryRequired = true;
             DeviceVO deviceVO = VOHelper.CreateDeviceVO(device);
             Assert.Equal(2, deviceVO.ConnectionVOs.Count);
             Assert.Equal("10.0.0.5", deviceVO.ActiveConnectionRefVO.ConnectionRefIPAddress);
@@ -26,6 +28,8 @@ namespace DataObjects.Tests
             Assert.Equal("p2", back.Connections[1].HostName);
             Assert.Equal("admin", back.Credentials.SnmpV3UserName);
             Assert.Equal(VendorType.AEC, back.VendorType);
+            Assert.Equal("printer-1.example.invalid", back.DeviceHostName);
+            Assert.True(back.IsCredentialRetryRequired);
             Assert.Equal("00112233AABB", VOHelper.CreateConnectionVO(back.Connections[1]).MacAddress);
 
             ScheduledTask task = new ScheduledTask();
@@ -54,18 +58,28 @@ namespace DataObjects.Tests
             Roles roles = new Roles();
             roles.Name = "operators";
             roles.PermissionsSet.Permissions.Add(new Permissions());
+            roles.UserRoleType = (UserRoleType)2;
+            roles.PermissionsSet.State = State.Deleted;
             RolesVO rolesVO = VOHelper.CreateUserRolesVO(roles);
             Roles rolesBack = new Roles(rolesVO);
             Assert.Equal("operators", rolesBack.Name);
             Assert.Single(rolesBack.PermissionsSet.Permissions);
+            Assert.Equal((UserRoleType)2, rolesBack.UserRoleType);
+            Assert.Equal(State.Deleted, rolesBack.PermissionsSet.State);
 
             Role role = new Role();
             role.Name = "admins";
             role.PermissionSet.Permissions.Add(new Permission());
+            role.PermissionSet.State = State.Deleted;
             RoleVO roleVO = VOHelper.CreateRoleVO(role);
             Assert.Equal("admins", roleVO.Name);
             Assert.Single(roleVO.PermissionSetVO.PermissionVOs);
             Assert.Single(new PermissionSet(roleVO.PermissionSetVO).Permissions);
+            Assert.Equal(State.Deleted, new PermissionSet(roleVO.PermissionSetVO).State);
+
+            Discovery discovery = new Discovery();
+            discovery.State = State.Deleted;
+            Assert.Equal(State.Deleted, new Discovery(VOHelper.CreateDiscoveryVO(discovery)).State);
 
             Recommendation recommendation = new Recommendation();
             recommendation.DeviceName = "printer-1";

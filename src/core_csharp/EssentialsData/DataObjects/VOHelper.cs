@@ -167,6 +167,7 @@ namespace DataObjects
             deviceVO.ID = o.ID;
             deviceVO.DBVersion = o.DBVersion;
             deviceVO.HostName = o.HostName;
+            deviceVO.DeviceHostName = o.DeviceHostName;
             deviceVO.IPAddress = o.IPAddress;
             deviceVO.MacAddress = o.MacAddress;
             deviceVO.Port = o.Port;
@@ -253,6 +254,7 @@ namespace DataObjects
             deviceVO.EnforceSslCertifcateValidation = o.EnforceSslCertifcateValidation;
             deviceVO.Credentialtype = o.Credentialtype;
             deviceVO.VendorType = o.VendorType;
+            deviceVO.IsCredentialRetryRequired = o.IsCredentialRetryRequired;
 
             return deviceVO;
         }
@@ -290,6 +292,7 @@ namespace DataObjects
             PermissionSetVO permissionSetVO = new PermissionSetVO();
             permissionSetVO.ID = o.ID;
             permissionSetVO.DBVersion = o.DBVersion;
+            permissionSetVO.State = o.State;
             permissionSetVO.PermissionVOs.Clear();
             foreach (Permission i in o.Permissions)
             {
@@ -533,6 +536,7 @@ namespace DataObjects
             {
                 vo.ID = o.ID;
                 vo.DBVersion = o.DBVersion;
+                vo.State = o.State;
                 vo.DiscoveryType = o.DiscoveryType;
                 vo.GroupID = o.GroupID;
                 vo.Hops = o.Hops;
@@ -861,6 +865,7 @@ namespace DataObjects
             PermissionsSetVO permissionSetVO = new PermissionsSetVO();
             permissionSetVO.ID = o.ID;
             permissionSetVO.DBVersion = o.DBVersion;
+            permissionSetVO.State = o.State;
             permissionSetVO.PermissionVO.Clear();
             foreach (Permissions i in o.Permissions)
             {
@@ -896,6 +901,7 @@ namespace DataObjects
                 State = o.State,
                 RolePermissionSetVO = CreatePermissionsSetVO(o.PermissionsSet),
                 Name = o.Name,
+                UserRoleType = o.UserRoleType,
             };
         }
 
