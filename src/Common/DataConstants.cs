@@ -18,7 +18,7 @@ namespace Common
         public static string QUERY_TABLE_PREFIX = "dbo";
 
         /// <summary>The port on which the server listens for direct connections</summary>
-        public static int directConnectPortNumber = 0;
+        public static int directConnectPortNumber = 3329;
 
         /// <summary>The folder in which the exported reports are written</summary>
         public static string exportReportsFileLocation = String.Empty;

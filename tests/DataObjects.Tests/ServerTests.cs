@@ -14,6 +14,7 @@ namespace DataObjects.Tests
         {
             ServerConfig config = new ServerConfig();
             config.Init();
+            Assert.Equal(3329, config.HdapConnectPortNumber);
             Assert.True(config.IsLocksmithServer());
             Assert.True(config.Server.IsLocksmithServer());
             Assert.False(config.IsReportOnly());
