@@ -22,12 +22,23 @@ namespace DataObjects.Tests
 
         private object Column(string table, string column, Guid id)
         {
+            return Row(table, column, id)[0];
+        }
+
+        private object[] Row(string table, string columns, Guid id)
+        {
             using (SqlConnection connection = new SqlConnection(database.ConnectionString))
-            using (SqlCommand command = new SqlCommand("select " + column + " from dbo." + table + " where ID = @id", connection))
+            using (SqlCommand command = new SqlCommand("select " + columns + " from dbo." + table + " where ID = @id", connection))
             {
                 connection.Open();
                 command.Parameters.AddWithValue("@id", id);
-                return command.ExecuteScalar();
+                using (SqlDataReader reader = command.ExecuteReader())
+                {
+                    Assert.True(reader.Read());
+                    object[] values = new object[reader.FieldCount];
+                    reader.GetValues(values);
+                    return values;
+                }
             }
         }
 
@@ -179,17 +190,9 @@ namespace DataObjects.Tests
             credentials.AdminPassword = "admin-secret";
             credentials.SnmpV3PrivacyPassword = "privacy-secret";
             credentials.Save();
-            using (SqlConnection connection = new SqlConnection(database.ConnectionString))
-            using (SqlCommand command = new SqlCommand("select * from dbo.CredentialsTable where ID = @id", connection))
+            foreach (object stored in Row("CredentialsTable", "*", credentials.ID))
             {
-                connection.Open();
-                command.Parameters.AddWithValue("@id", credentials.ID);
-                SqlDataReader row = command.ExecuteReader();
-                Assert.True(row.Read());
-                for (int i = 0; i < row.FieldCount; i++)
-                {
-                    Assert.DoesNotContain("-secret", row.GetValue(i).ToString());
-                }
+                Assert.DoesNotContain("-secret", stored.ToString());
             }
             Credentials back = (Credentials)BaseDataObjects.Get(credentials.ID, typeof(Credentials));
             Assert.Equal("admin-secret", back.AdminPassword);

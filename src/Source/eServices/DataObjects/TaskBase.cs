@@ -202,9 +202,10 @@ namespace DataObjects
         {
             // if now is before the month for the next run, then the next run time is on the specified day, hour and minute
             // otherwise set the month to next month
-            if (DateTime.Now < CalculateBaseTime(DateTime.Now.Year, DateTime.Now.Month, AdjustDaysForTargetMonth(DateTime.Now.Month, days), hours, minutes))
+            DateTime thisMonthsRunTime = CalculateBaseTime(DateTime.Now.Year, DateTime.Now.Month, AdjustDaysForTargetMonth(DateTime.Now.Month, days), hours, minutes);
+            if (DateTime.Now < thisMonthsRunTime)
             {
-                return CalculateBaseTime(DateTime.Now.Year, DateTime.Now.Month, AdjustDaysForTargetMonth(DateTime.Now.Month, days), hours, minutes);
+                return thisMonthsRunTime;
             }
             return CalculateBaseTime(DateTime.Now.Year, DateTime.Now.Month + 1, AdjustDaysForTargetMonth(DateTime.Now.Month + 1, days), hours, minutes);       
         }
