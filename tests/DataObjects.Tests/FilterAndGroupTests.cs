@@ -67,8 +67,10 @@ namespace DataObjects.Tests
                 kind.Save();
                 QueryFilter stale = (QueryFilter)BaseDataObjects.Get(kind.ID, typeof(QueryFilter));
                 Assert.IsType(kind.GetType(), stale);
+                kind.TaskName = "fresh";
                 kind.Save();
                 stale.TaskName = "retried";
+                Assert.Throws<LocksmithCore.ExceptionDatabaseStaleData>(() => new DBSession().Save(stale));
                 stale.Save();
                 Assert.Equal("retried", ((QueryFilter)BaseDataObjects.Get(kind.ID, typeof(QueryFilter))).TaskName);
             }
@@ -124,6 +126,15 @@ namespace DataObjects.Tests
             staleGroups.Groups[root.GroupID].Children[floor.GroupID].Name = "Floor 5";
             staleGroups.Save();
             Assert.Equal("Floor 5", ((LSGroup)BaseDataObjects.Get(floor.ID, typeof(LSGroup))).Name);
+            LSGroup staleFloor = (LSGroup)BaseDataObjects.Get(floor.ID, typeof(LSGroup));
+            LSGroup freshFloor = (LSGroup)BaseDataObjects.Get(floor.ID, typeof(LSGroup));
+            freshFloor.Name = "Floor 6";
+            freshFloor.Save();
+            staleFloor.Name = "Floor 7";
+            Assert.NotSame(staleFloor, staleFloor.SaveWithReturn());
+            LSGroup mergedFloor = (LSGroup)BaseDataObjects.Get(floor.ID, typeof(LSGroup));
+            Assert.Equal("Floor 7", mergedFloor.Name);
+            Assert.Single(mergedFloor.Children);
             loadedGroups = (LSGroups)BaseDataObjects.Get(groups.ID, typeof(LSGroups));
             loadedRoot = loadedGroups.Groups[root.GroupID];
 

@@ -2,6 +2,7 @@ using System;
 using BusinessObjects;
 using Common;
 using DataObjects;
+using LocksmithCore;
 using Xunit;
 
 namespace DataObjects.Tests
@@ -60,7 +61,9 @@ namespace DataObjects.Tests
             stale.SmtpPort = 2525;
             ServerConfig retried = (ServerConfig)stale.SaveWithReturn();
             Assert.Equal(2525, retried.SmtpPort);
-            Assert.Equal(2525, ((ServerConfig)BaseDataObjects.Get(saved.ID, typeof(ServerConfig))).SmtpPort);
+            ServerConfig reread = (ServerConfig)BaseDataObjects.Get(saved.ID, typeof(ServerConfig));
+            Assert.Equal(2525, reread.SmtpPort);
+            Assert.Single(reread.Server.Children);
         }
 
         [Fact]
@@ -105,6 +108,21 @@ namespace DataObjects.Tests
             merged = (Server)BaseDataObjects.Get(parent.ID, typeof(Server));
             Assert.Equal(7, merged.RetryCount);
             Assert.Equal(8, Assert.Single(merged.Children).RetryCount);
+
+            // a stale copy saved as it is is refused; one of a server deleted meanwhile leaves it deleted
+            stale = (Server)BaseDataObjects.Get(child.ID, typeof(Server));
+            Server other = (Server)BaseDataObjects.Get(child.ID, typeof(Server));
+            merged.Children[0].RetryCount = 4;
+            merged.Save();
+            stale.URL = "https://stale.example.invalid";
+            Assert.Throws<ExceptionDatabaseStaleData>(() => new DBSession().Save(stale));
+            Server deleted = (Server)BaseDataObjects.Get(child.ID, typeof(Server));
+            Assert.Equal(4, deleted.RetryCount);
+            deleted.State = State.Deleted;
+            deleted.Save();
+            other.Hostname = "stale.example.invalid";
+            other.Save();
+            Assert.Equal(State.Deleted, ((Server)BaseDataObjects.Get(child.ID, typeof(Server))).State);
         }
 
         [Fact]

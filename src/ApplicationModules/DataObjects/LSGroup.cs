@@ -297,7 +297,7 @@ namespace DataObjects
 			foreach (KeyValuePair<Guid, LSGroup> pair in o.Children)
 			{
 				child = new LSGroup();
-				child.CopyFrom(pair.Value, copyVersionFlag);
+				child.CopyFrom(pair.Value, true);
 				children.Add(pair.Key, child);
 			}
 		}

@@ -53,7 +53,7 @@ namespace DataObjects
 			foreach (KeyValuePair<Guid, LSGroup> pair in o.Groups)
 			{
 				group = new LSGroup();
-				group.CopyFrom(pair.Value, copyVersionFlag);
+				group.CopyFrom(pair.Value, true);
 				this.groups.Add (pair.Key, group);
 			}
 		}

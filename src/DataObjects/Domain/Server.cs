@@ -41,7 +41,7 @@ namespace DataObjects
             foreach (Server current in o.Children)
             {
                 Server child = new Server();
-                child.CopyFrom(current, copyVersionFlag);
+                child.CopyFrom(current, true);
                 this.children.Add(child);
             }
         }
