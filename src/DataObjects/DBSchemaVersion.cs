@@ -243,7 +243,7 @@ namespace DataObjects
 					String s = "Error saving DBSchemaVersion object :" + o.ID.ToString () + ": to database - Exception Database Stale Data.  Reason: " + e.Message;
 					LocksmithLog.ServiceLogger.Error (s);
 					EventLog.WriteEntry ("IXVEVO JetAdvantage Security Manager", s, EventLogEntryType.Error);
-					return null;
+					throw;
 				}
 			}
 		}

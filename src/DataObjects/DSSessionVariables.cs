@@ -77,11 +77,13 @@ namespace DataObjects
 								     detailError.Contains ("filegroup is full") ||
 								     detailError.Contains ("insufficient disk space")) {
 									LocksmithLog.ServiceLogger.Error ("DB Full error: " + e2.Message);
+									instance = null;
 									throw new ExceptionDatabaseFull (e2.Message, e2);
 								} else if (detailError.Contains ("error occurred while establishing a connection") ||
 								     
 									detailError.Contains ("Cannot open database")) {
 									LocksmithLog.ServiceLogger.Error ("DB connection error: " + e2.Message);
+									instance = null;
 									throw new ExceptionDatabaseConnection ("DB connection error: " + e2.Message, e2); 
 
 								} else {

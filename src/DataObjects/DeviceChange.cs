@@ -44,7 +44,7 @@ namespace DataObjects
 
 		public DeviceChange (System.Guid id)
 		{
-			BaseDataObjects.Get (id, typeof(Recommendation));
+			this.CopyFrom ((DeviceChange)BaseDataObjects.Get (id, typeof(DeviceChange)), true);
 		}
 
 		public DeviceChange (DeviceChange o)
@@ -235,6 +235,7 @@ namespace DataObjects
 					String s = "Error saving DeviceChange object :" + o.ID.ToString () + ": to database - Exception Database Stale Data.  Reason: " + e.Message;
 					LocksmithLog.ServiceLogger.Error (s);
 					EventLog.WriteEntry ("IXVEVO JetAdvantage Security Manager", s, EventLogEntryType.Error);
+					throw;
 				}
 			}
 		}

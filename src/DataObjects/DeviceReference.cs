@@ -107,7 +107,7 @@ namespace DataObjects
         /// </returns>
         public override int GetHashCode()
         {
-            return this.ID.GetHashCode();
+            return this.DeviceDBRef.GetHashCode();
         }
 
         /// <summary>
@@ -222,6 +222,7 @@ namespace DataObjects
 					String msg = "Error saving DeviceReference object :" + o.ID.ToString() + ": to database - Exception Database Stale Data.  Reason: " + e2.Message;
                     LocksmithLog.ServiceLogger.Error(msg);
                     System.Diagnostics.EventLog.WriteEntry(Common.LocksmithConstants.DEFAULT_MESSAGE_LOG_SOURCE, msg, System.Diagnostics.EventLogEntryType.Error);
+                    throw;
 				}
 			}
 

@@ -76,7 +76,7 @@ namespace DataObjects
                 if (imageStream == null)
                     return;
 
-                string line = imageStream.ReadLine().Trim();
+                string line = (imageStream.ReadLine() ?? string.Empty).Trim();
 
                 while (!imageStream.EndOfStream)
                 {
@@ -127,7 +127,7 @@ namespace DataObjects
                 if (imageStream == null)
                     return lastModifiedDate;
 
-                string line = imageStream.ReadLine().Trim();
+                string line = (imageStream.ReadLine() ?? string.Empty).Trim();
 
                 while (!imageStream.EndOfStream)
                 {
@@ -190,7 +190,7 @@ namespace DataObjects
             string imageLanguages = string.Empty;
             long imageSize = 0;
 
-            FirmwareInfo imageInfo = new UnknownFirmwareInfo();
+            FirmwareInfo imageInfo = null;
 
             if (imageStream != null && !imageStream.EndOfStream)
             {

@@ -120,6 +120,7 @@ namespace DataObjects
                     String msg = "Error saving FirmwareIndexFileInfo object :" + o.ID.ToString() + ": to database - Exception Database Stale Data.  Reason: " + e2.Message;
                     LocksmithLog.ServiceLogger.Error(msg);
                     System.Diagnostics.EventLog.WriteEntry(Common.LocksmithConstants.DEFAULT_MESSAGE_LOG_SOURCE, msg, System.Diagnostics.EventLogEntryType.Error);
+                    throw;
                 }
             }
 

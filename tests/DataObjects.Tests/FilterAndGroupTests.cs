@@ -131,9 +131,13 @@ namespace DataObjects.Tests
             freshFloor.Name = "Floor 6";
             freshFloor.Save();
             staleFloor.Name = "Floor 7";
+            staleFloor.IsAutoGroup = true;
+            staleFloor.FilterValue = "model = M607";
             Assert.NotSame(staleFloor, staleFloor.SaveWithReturn());
             LSGroup mergedFloor = (LSGroup)BaseDataObjects.Get(floor.ID, typeof(LSGroup));
             Assert.Equal("Floor 7", mergedFloor.Name);
+            Assert.True(mergedFloor.IsAutoGroup);
+            Assert.Equal("model = M607", mergedFloor.FilterValue);
             Assert.Single(mergedFloor.Children);
             loadedGroups = (LSGroups)BaseDataObjects.Get(groups.ID, typeof(LSGroups));
             loadedRoot = loadedGroups.Groups[root.GroupID];

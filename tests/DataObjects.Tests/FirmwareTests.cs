@@ -52,7 +52,8 @@ namespace DataObjects.Tests
             FirmwareImageInfoFactory.CreateImagesFromWebIndexStream(StreamOf(Index), FirmwareType.Unknown, out images, out lastModified);
 
             Assert.Equal("2026-11-30", lastModified);
-            Assert.Equal(4, images.Count);
+            // an image without a path is left out
+            Assert.Equal(3, images.Count);
 
             PJLFirmwareInfo pjl = Assert.IsType<PJLFirmwareInfo>(images[0]);
             Assert.Equal(FirmwareType.PJL, pjl.ImageType);
@@ -72,11 +73,11 @@ namespace DataObjects.Tests
             Assert.Equal(FirmwareType.NetMfp, netMfp.ImageType);
             Assert.Equal("MFP E50145,MFP E50150", netMfp.SupportedModels);
 
-            // an image without a path is unknown
-            Assert.IsType<UnknownFirmwareInfo>(images[3]);
-            Assert.Equal(FirmwareType.Unknown, images[3].ImageType);
-
             Assert.Equal("2026-11-30", FirmwareImageInfoFactory.GetVersionOfFirmwareIndexFromWebStream(StreamOf(Index), FirmwareType.Unknown));
+
+            FirmwareImageInfoFactory.CreateImagesFromWebIndexStream(StreamOf(""), FirmwareType.Unknown, out images, out lastModified);
+            Assert.Empty(images);
+            Assert.Equal(string.Empty, FirmwareImageInfoFactory.GetVersionOfFirmwareIndexFromWebStream(StreamOf(""), FirmwareType.Unknown));
         }
 
         [Fact]

@@ -42,6 +42,8 @@ namespace DataObjects.Tests
 
             fresh.Delete();
             Assert.Throws<ExceptionNotFound>(() => BaseDataObjects.Get(device.ID, typeof(Device)));
+            // a delete that fails is no success
+            Assert.Throws<NHibernate.StaleObjectStateException>(() => stale.Delete());
 
             // any object is saved through another one, alone or in a list
             User user = new User { Name = "saved-through" };

@@ -81,6 +81,7 @@ namespace DataObjects.Tests
             SavedServer("by number", "del-" + tag, retryCount);
             new Server().DeleteAll("Server", "RetryCount", retryCount.ToString(), true);
             Assert.Equal("keep", ((Server)Assert.Single(new DBSession().GetList(typeof(Server), "Hostname", "del-" + tag))).Name);
+            Assert.Throws<NHibernate.Exceptions.GenericADOException>(() => new Server().DeleteAll("Server", "NoSuchColumn", "x", true));
 
             foreach (string name in new[] { "a-" + tag, "b-" + tag })
             {

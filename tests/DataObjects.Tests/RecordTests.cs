@@ -84,6 +84,7 @@ namespace DataObjects.Tests
             change.Save();
             DeviceChange loadedChange = (DeviceChange)BaseDataObjects.Get(change.ID, typeof(DeviceChange));
             Assert.Contains(" from: public to: private", loadedChange.DebugString());
+            Assert.Contains(" from: public to: private", new DeviceChange(change.ID).DebugString());
         }
 
         [Fact]
@@ -99,6 +100,20 @@ namespace DataObjects.Tests
             UserPreference loaded = (UserPreference)BaseDataObjects.Get(preference.ID, typeof(UserPreference));
             Assert.Equal("alice", loaded.User.Name);
             Assert.Equal((PreferenceValue)3, loaded.PreferenceValue);
+
+            // stale copies keep their changes through the merge
+            UserPreference stalePreference = (UserPreference)BaseDataObjects.Get(preference.ID, typeof(UserPreference));
+            User staleUser = (User)BaseDataObjects.Get(user.ID, typeof(User));
+            loaded.State = State.unchanged;
+            loaded.Save();
+            stalePreference.PreferenceValue = (PreferenceValue)4;
+            stalePreference.Save();
+            Assert.Equal((PreferenceValue)4, ((UserPreference)BaseDataObjects.Get(preference.ID, typeof(UserPreference))).PreferenceValue);
+            user.State = State.unchanged;
+            user.Save();
+            staleUser.Name = "bob";
+            staleUser.Save();
+            Assert.Equal("bob", ((User)BaseDataObjects.Get(user.ID, typeof(User))).Name);
 
             TokenDetails token = new TokenDetails();
             token.Token = "token-" + Guid.NewGuid();

@@ -38,6 +38,10 @@ namespace DataObjects.Tests
             changed.HdapAuthenticationMode = HdapAuthenticationMode.SslPassCode;
             Assert.False(config.HasPortListenerConfigChanged(changed, out restartListener));
             Assert.True(restartListener);
+            changed.HdapAuthenticationMode = config.HdapAuthenticationMode;
+            changed.HdapConnectPortNumber = 3330;
+            Assert.False(config.HasPortListenerConfigChanged(changed, out restartListener));
+            Assert.True(restartListener);
 
             config.CopyChangeFromUI(changed, false);
             Assert.Equal(changed.LicenseServerPortNumber, config.LicenseServerPortNumber);

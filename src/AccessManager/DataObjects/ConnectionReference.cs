@@ -255,6 +255,7 @@ namespace DataObjects
 						": to database - Exception Database Stale Data.  Reason: " + e.Message;
 					ServiceLogger.Error( s );
 					EventLog.WriteEntry( "IXVEVO JetAdvantage Security Manager", s, EventLogEntryType.Error );
+					throw;
 				}
 			}
 		}

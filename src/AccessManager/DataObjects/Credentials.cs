@@ -68,17 +68,17 @@ namespace DataObjects
         {
             StringBuilder s = new StringBuilder();
             s.Append("\nCredentials: ");
-            s.Append("\n  Admin: " + adminPassword + " " + flagAdminPasswordSet.ToString());
-            s.Append("\n  V1Get: " + snmpV1GetCommunityName + " " + flagSnmpV1GetCommunityNameSet.ToString());
-            s.Append("\n  V1Set: " + snmpV1SetCommunityName + " " + flagSnmpV1SetCommunityNameSet.ToString());
-            s.Append("\n  FileSystem: " + fileSystemPassword + " " + flagFileSystemPasswordSet.ToString());
+            s.Append("\n  Admin: " + flagAdminPasswordSet.ToString());
+            s.Append("\n  V1Get: " + flagSnmpV1GetCommunityNameSet.ToString());
+            s.Append("\n  V1Set: " + flagSnmpV1SetCommunityNameSet.ToString());
+            s.Append("\n  FileSystem: " + flagFileSystemPasswordSet.ToString());
             s.Append("\n  V3UserName: " + snmpV3UserName + " " + flagSnmpV3UserNameSet.ToString());
             s.Append("\n  V3AuthenticationProtocol: " + snmpV3AuthenticationProtocol + " " + flagSnmpV3AuthenticationProtocolSet.ToString());
-            s.Append("\n  V3AuthenticationPassword: " + snmpV3AuthenticationPassword + " " + flagSnmpV3AuthenticationPasswordSet.ToString());
+            s.Append("\n  V3AuthenticationPassword: " + flagSnmpV3AuthenticationPasswordSet.ToString());
             s.Append("\n  V3PrivacyProtocol: " + snmpV3PrivacyProtocol + " " + flagSnmpV3PrivacyProtocolSet.ToString());
-            s.Append("\n  V3PrivacyPassword: " + snmpV3PrivacyPassword + " " + flagSnmpV3PrivacyPasswordSet.ToString());
-            s.Append("\n  PJL: " + pjlPassword + " " + flagPjlPasswordSet.ToString());
-            s.Append("\n  Bootloader: " + bootloaderPassword + " " + flagBootloaderPasswordSet.ToString());
+            s.Append("\n  V3PrivacyPassword: " + flagSnmpV3PrivacyPasswordSet.ToString());
+            s.Append("\n  PJL: " + flagPjlPasswordSet.ToString());
+            s.Append("\n  Bootloader: " + flagBootloaderPasswordSet.ToString());
 
             return s.ToString();
         }
@@ -146,9 +146,9 @@ namespace DataObjects
 		/// <returns></returns>
 		public virtual string DebugString()
 		{
-			return " --Credentials:  flag/admin: " + this.FlagAdminPasswordSet.ToString() + "/" + this.adminPassword + 
-				" flag/snmpV1Get: " + this.FlagSnmpV1GetCommunityNameSet.ToString() + "/" + this.snmpV1GetCommunityName +
-				" flag/snmpV2Set: " + this.FlagSnmpV1SetCommunityNameSet.ToString() + "/" + this.snmpV1SetCommunityName;
+			return " --Credentials:  flag/admin: " + this.FlagAdminPasswordSet.ToString() + 
+				" flag/snmpV1Get: " + this.FlagSnmpV1GetCommunityNameSet.ToString() +
+				" flag/snmpV2Set: " + this.FlagSnmpV1SetCommunityNameSet.ToString();
 		}		
 
 		/// <summary>
@@ -330,6 +330,7 @@ namespace DataObjects
 						": to database - Exception Database Stale Data.  Reason: " + e.Message;
 					ServiceLogger.Error( s );
 					EventLog.WriteEntry( "IXVEVO JetAdvantage Security Manager", s, EventLogEntryType.Error );
+					throw;
 				}
 			}
 		}

@@ -25,7 +25,7 @@ namespace DataObjects
 		#region Public Methods
 		public override int GetHashCode()
 		{
-			return this.ID.GetHashCode();
+			return (this.ID ?? string.Empty).GetHashCode();
 		}
 
 		public override bool Equals(object o)
@@ -33,7 +33,7 @@ namespace DataObjects
 			if ( o == null || GetType() != o.GetType() )
 				return false;
 
-			if (! this.ID.Equals(((MetaData)o).ID))
+			if (! string.Equals(this.ID, ((MetaData)o).ID))
 				return false;
 			
 			return true;

@@ -37,6 +37,8 @@ namespace DataObjects
             }
 
             this.state = o.State;
+            this.PreferenceName = o.PreferenceName;
+            this.PreferenceValue = o.PreferenceValue;
         }
 
         public override int GetHashCode()
@@ -105,6 +107,7 @@ namespace DataObjects
 						": to database - Exception Database Stale Data.  Reason: " + e.Message;
 					ServiceLogger.Error( s );
 					EventLog.WriteEntry( "IXVEVO JetAdvantage Security Manager", s, EventLogEntryType.Error );
+					throw;
 				}
 			}
 		}

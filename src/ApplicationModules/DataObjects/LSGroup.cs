@@ -106,6 +106,7 @@ namespace DataObjects
 			catch(Exception e)
 			{
 				LocksmithLog.ServiceLogger.Warn("Warning - DeleteNodeAndAllChildrenAndSave - Error: "+  e.Message);
+				throw;
 			}
 		}
 
@@ -289,6 +290,8 @@ namespace DataObjects
 			groupType = o.GroupType;
 			isFound = o.IsFound;
 			needsToBeDeleted = o.NeedsToBeDeleted;
+			isAutoGroup = o.IsAutoGroup;
+			filterValue = o.FilterValue;
 			filter.CopyFrom(o.Filter, copyVersionFlag);
 
 			children.Clear();
@@ -466,7 +469,7 @@ namespace DataObjects
                     LocksmithLog.ServiceLogger.Error(stringToLog);
 					System.Diagnostics.EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", 
 						stringToLog, System.Diagnostics.EventLogEntryType.Error);
-                    return null;
+                    throw;
 				}
 			}
 		}

@@ -159,6 +159,7 @@ namespace DataObjects
 					LocksmithLog.ServiceLogger.Error(stringToLog);
 					System.Diagnostics.EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", 
 						stringToLog, System.Diagnostics.EventLogEntryType.Error);
+						throw;
 				}
 			}
 		}

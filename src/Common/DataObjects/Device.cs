@@ -1000,6 +1000,7 @@ namespace DataObjects
                     Common.LocksmithLog.ServiceLogger.Error(strmessage);
                     //I Log this to the event log because the bottom layers warn in the debug log.
                     EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", strmessage, EventLogEntryType.Error);
+                    throw;
                 }
             }
         }

@@ -205,6 +205,7 @@ namespace DataObjects
                     String msg = "Error saving " + "SerialNumberFilters" + " object :" + o.ID + ": to database - Exception Database Stale Data.  Reason: " + e.Message;
                     LocksmithLog.ServiceLogger.Error(msg);
                     EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", msg, EventLogEntryType.Error);
+                    throw;
                 }
             }
         }

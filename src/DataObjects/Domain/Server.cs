@@ -152,6 +152,7 @@ namespace DataObjects
                     String msg = "Error saving Server object :" + o.ID + ": to database - Exception Database Stale Data.  Reason: " + e.Message;
                     LocksmithLog.ServiceLogger.Error(msg);
                     System.Diagnostics.EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", msg, System.Diagnostics.EventLogEntryType.Error);
+                    throw;
                 }
             }
         }

@@ -148,6 +148,7 @@ namespace DataObjects
                             o.ID.ToString() + ": to database - Exception Database Stale Data.  Reason: " + e.Message;
                     LocksmithLog.ServiceLogger.Error(message);
                     System.Diagnostics.EventLog.WriteEntry("Policy Guard Service", message, System.Diagnostics.EventLogEntryType.Error);
+                    throw;
                 }
             }
         }

@@ -140,6 +140,7 @@ namespace DataObjects
 
                     // Log to the Event log to insure that we have at least one record of this event!
                     System.Diagnostics.EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", err, System.Diagnostics.EventLogEntryType.Error);
+                    throw;
                 }
 
             }

@@ -218,6 +218,7 @@ namespace DataObjects
                 }
                 string err = "Error deleting object from database.  Reason: " + e.ToString();
                 Common.LocksmithLog.ServiceLogger.Error(err);
+                throw;
             }
         }
 
@@ -244,6 +245,7 @@ namespace DataObjects
                 }
                 string err = "Error deleting object from database.  Reason: " + e.ToString();
                 Common.LocksmithLog.ServiceLogger.Error(err);
+                throw;
             }
         }
         #endregion
@@ -311,6 +313,14 @@ namespace DataObjects
             if (macAddress.Length != MAC_ADDRESS_LENGTH)
             {
                 return false;
+            }
+
+            foreach (char c in macAddress)
+            {
+                if (!Uri.IsHexDigit(c))
+                {
+                    return false;
+                }
             }
 
             return true;

@@ -143,6 +143,7 @@ namespace DataObjects
                     strErrMsg = "Error saving Permission object :" + o.ID.ToString() + ": to database - Exception Database Stale Data.  Reason: " + eStaleData.Message;
                     LocksmithLog.ServiceLogger.Error(strErrMsg);
                     System.Diagnostics.EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", strErrMsg, System.Diagnostics.EventLogEntryType.Error);
+                    throw;
                 }
             }
         }

@@ -205,6 +205,7 @@ namespace DataObjects
                     string trace = "Error saving FirmwareInfo object List:: to database - Exception Database Stale Data.  Reason: " + ex.Message;
                     LocksmithLog.ServiceLogger.Error(trace);
                     EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", trace, EventLogEntryType.Error);
+                    throw;
                 }
 
             }
@@ -254,6 +255,7 @@ namespace DataObjects
                     string trace = "Error saving FirmwareInfo object :" + o.ID + ": to database - Exception Database Stale Data.  Reason: " + ex.Message;
                     LocksmithLog.ServiceLogger.Error(trace);
                     EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", trace, EventLogEntryType.Error);
+                    throw;
                 }
 
             }
@@ -536,6 +538,7 @@ namespace DataObjects
                     string trace = "Error saving Permission object :" + o.ID + ": to database - Exception Database Stale Data.  Reason: " + ex.Message;
                     LocksmithLog.ServiceLogger.Error(trace);
                     EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", trace, EventLogEntryType.Error);
+                    throw;
                 }
 
             }
@@ -710,6 +713,7 @@ namespace DataObjects
                     string trace = "Error saving PermissionSet object :" + o.ID + ": to database - Exception Database Stale Data.  Reason: " + ex.Message;
                     LocksmithLog.ServiceLogger.Error(trace);
                     EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", trace, EventLogEntryType.Error);
+                    throw;
                 }
 
             }
@@ -997,6 +1001,7 @@ namespace DataObjects
                     string trace = "Error saving ScheduledReports object :" + o.ID + ": to database - Exception Database Stale Data.  Reason: " + ex.Message;
                     LocksmithLog.ServiceLogger.Error(trace);
                     EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", trace, EventLogEntryType.Error);
+                    throw;
                 }
 
             }
@@ -1135,6 +1140,7 @@ namespace DataObjects
                     string trace = "Error saving HPSMTokenDetails object :" + o.ID + ": to database - Exception Database Stale Data.  Reason: " + ex.Message;
                     LocksmithLog.ServiceLogger.Error(trace);
                     EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", trace, EventLogEntryType.Error);
+                    throw;
                 }
 
             }

@@ -402,7 +402,8 @@ namespace DataObjects
         /// for calling the service restart - it cannot run in the context of the ui and have it properly shutdown</returns>
         public bool HasPortListenerConfigChanged(BusinessObjects.ServerConfigVO o, out bool portListenerMustBeRestarted)
         {
-			if (o.UseHdapListener && this.UseHdapListener && o.HdapAuthenticationMode == HdapAuthenticationMode.SslPassCode && this.HdapAuthenticationMode != HdapAuthenticationMode.SslPassCode) {
+			if (o.UseHdapListener && this.UseHdapListener && (o.HdapAuthenticationMode == HdapAuthenticationMode.SslPassCode && this.HdapAuthenticationMode != HdapAuthenticationMode.SslPassCode
+				|| o.HdapConnectPortNumber != this.HdapConnectPortNumber)) {
 				portListenerMustBeRestarted = true;
 			} else {
 				portListenerMustBeRestarted = false;
@@ -478,7 +479,7 @@ namespace DataObjects
 			sb.Append("  # Days to Expires:  ").Append(this.NumberDaysUntilLicenseExpire.ToString());	
 			sb.Append("  Last time connect to License Server:  ").Append(this.LastTimeConnectedToLicenseServer.ToString("M/d/yy hh:mm"));
 
-			sb.Append("  Connection :  ").Append(this.LastTimeConnectedToLicenseServer.ToString("M/d/yy hh:mm"));
+			sb.Append("  Connection :  ").Append(this.LicenseServerConnectionStatus.ToString());
 
             if (IsLocksmithServer()) {
                 sb.Append(" :UI Is Locksmith Server: ");
@@ -694,7 +695,7 @@ namespace DataObjects
 					// LOGBack is too fast - if the service is immediatly stopped because of this failure there will be no chance to properly write error log
 					EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", logMessage, EventLogEntryType.Error);
 
-					rc = null;
+					throw;
 				}
 			}
 

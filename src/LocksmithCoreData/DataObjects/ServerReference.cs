@@ -170,6 +170,7 @@ namespace DataObjects
 
 					// LOGBack is too fast - if the service is immediatly stopped because of this failure there will be no chance to properly write error log
 					System.Diagnostics.EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", logMessage, System.Diagnostics.EventLogEntryType.Error);
+					throw;
 				}
 			}
 		} // end save method

@@ -244,6 +244,7 @@ namespace DataObjects
                     string message = "Error saving Role object :" + o.ID.ToString() + ": to database - Exception Database Stale Data.  Reason: " + e.Message;
                     LocksmithLog.ServiceLogger.Error(message);
                     System.Diagnostics.EventLog.WriteEntry("Device Guard Console", message, System.Diagnostics.EventLogEntryType.Error);
+                    throw;
                 }
             }
         }    

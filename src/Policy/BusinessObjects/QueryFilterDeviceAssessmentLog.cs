@@ -94,6 +94,7 @@ namespace DataObjects
 					string msg = "Error saving QueryFilterDeviceAssessmentLog object :" + o.ID.ToString() + ": to database - Exception Database Stale Data.  Reason: " + e.Message;
 					Common.LocksmithLog.ServiceLogger.Error(msg);
 					EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", msg, System.Diagnostics.EventLogEntryType.Error);
+					throw;
 				}
 			}
 		}

@@ -98,6 +98,7 @@ namespace DataObjects
 					String msg = "Error saving QueryFilterDeviceRecommendation object :" + o.ID.ToString() + ": to database - Exception Database Stale Data.  Reason: " + e.Message;
 					LocksmithLog.ServiceLogger.Error(msg);
 					EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", msg, System.Diagnostics.EventLogEntryType.Error);
+					throw;
 				}
 			}
 		}

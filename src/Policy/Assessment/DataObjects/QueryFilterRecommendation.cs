@@ -104,6 +104,7 @@ namespace DataObjects
 					String msg = "Error saving QueryFilterRecommendation object :" + o.ID.ToString() + ": to database - Exception Database Stale Data.  Reason: " + e.Message;
 					LocksmithLog.ServiceLogger.Error(msg);
 					EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", msg, System.Diagnostics.EventLogEntryType.Error);
+					throw;
 				}
 			}
 		}

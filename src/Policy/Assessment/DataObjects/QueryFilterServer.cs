@@ -102,6 +102,7 @@ namespace DataObjects
 					String msg = "Error saving QueryFilterServer object :" + o.ID.ToString() + ": to database - Exception Database Stale Data.  Reason: " + e.Message;
 					LocksmithLog.ServiceLogger.Error(msg);
 					EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", msg, System.Diagnostics.EventLogEntryType.Error);
+					throw;
 				}
 			}
 		}

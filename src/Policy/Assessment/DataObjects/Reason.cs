@@ -56,7 +56,7 @@ namespace DataObjects
 			foreach (KeyValuePair<ReasonValueName, ReasonValue> kvp in o.reasonValues)
 			{
 				ReasonValue copy = new ReasonValue();
-				copy.CopyFrom(kvp.Value, copyVersionFlag);
+				copy.CopyFrom(kvp.Value, true);
 				ReasonValues.Add(kvp.Key, copy);
 
 			}
@@ -145,6 +145,7 @@ namespace DataObjects
 					String msg = "Error saving Reason object :" + o.ID.ToString() + ": to database - Exception Database Stale Data.  Reason: " + e.Message;
 					LocksmithLog.ServiceLogger.Error(msg);
 					EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", msg, System.Diagnostics.EventLogEntryType.Error);
+					throw;
 				}
 			}
 		}

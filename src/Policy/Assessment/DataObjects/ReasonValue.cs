@@ -125,6 +125,7 @@ namespace DataObjects
 					String msg = "Error saving ReasonValue object :" + o.ID.ToString() + ": to database - Exception Database Stale Data.  ReasonValue: " + e.Message;
 					LocksmithLog.ServiceLogger.Error(msg);
 					EventLog.WriteEntry("IXVEVO JetAdvantage Security Manager", msg, System.Diagnostics.EventLogEntryType.Error);
+					throw;
 				}
 			}
 		}

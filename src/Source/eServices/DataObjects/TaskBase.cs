@@ -694,6 +694,7 @@ namespace DataObjects
                    string myDesc = "Error saving TaskBase object :" + o.ID.ToString() + ": to database - Exception Database Stale Data.  Reason: " + e.Message;
                    LocksmithLog.ServiceLogger.Debug(myDesc);
                    EventLog.WriteEntry("Fleet Guard Service", myDesc, EventLogEntryType.Error);
+                   throw;
                 }
             }
         }
