@@ -58,6 +58,9 @@ namespace DataObjects.Tests
             Assert.Single(loaded.AssessmentAndPolicyUniqueIDs);
             Assert.Equal("Device.Name", Assert.Single(loaded.SortFilters).TableAndFieldName);
             Assert.True(loaded.High && loaded.Low && !loaded.Medium);
+            // a copy has its own policy reference
+            new QueryFilter(loaded).ClearPolicyInformation();
+            Assert.Equal("Baseline", loaded.PolicyName);
 
             // each kind is saved as itself, with the stale-data retry
             QueryFilter[] kinds = { new QueryFilterDeviceAssessmentLog(), new QueryFilterDeviceChange(), new QueryFilterDeviceRecommendation(),

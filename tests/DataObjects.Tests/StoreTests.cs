@@ -113,8 +113,10 @@ namespace DataObjects.Tests
             single.Location = "https://example.invalid/a";
             single.Save();
             stale.Version = "1.1";
+            stale.Description = "patched";
             stale.Save();
             Assert.Equal("1.1", ((FirmwareInfo)BaseDataObjects.Get(single.ID, typeof(FirmwareInfo))).Version);
+            Assert.Equal("patched", ((FirmwareInfo)BaseDataObjects.Get(single.ID, typeof(FirmwareInfo))).Description);
 
             FirmwareIndexFileInfo index = new FirmwareIndexFileInfo();
             index.Name = "index-" + tag;

@@ -149,9 +149,19 @@ namespace DataObjects.Tests
             task.Status = TaskStatus.TASK_STOPPED;
             Assert.False(task.IsWaitingForProcessingOrBeingProcessed());
             Assert.NotEqual(DateTime.MaxValue, task.WhenCompleted);
+            // a copy keeps when the task stopped and was deleted, and its blocking
+            task.State = State.DELETED;
+            task.WhenCompleted = new DateTime(2026, 1, 2);
+            task.WhenDeleted = new DateTime(2026, 1, 3);
+            TaskBase copied = new TaskBase(task);
+            Assert.Equal(new DateTime(2026, 1, 2), copied.WhenCompleted);
+            Assert.Equal(new DateTime(2026, 1, 3), copied.WhenDeleted);
+            Assert.True(copied.IsTaskBlocking());
 
             ScheduledReports reports = new ScheduledReports(new ScheduledReportsVO { EmailAddresses = new List<string> { "a@example.invalid", "b@example.invalid" } });
             Assert.Equal("a@example.invalid,b@example.invalid", reports.EmailAddresses);
+            reports.Locale = "de-DE";
+            Assert.Equal("de-DE", new ScheduledReports(reports).Locale);
             Discovery discovery = new Discovery(Guid.NewGuid(), default(DiscoveryTaskType), 2, "10.0.0.1", "10.0.0.9", string.Empty);
             Discovery copy = new Discovery();
             copy.CopyFrom(discovery, true);

@@ -78,8 +78,10 @@ namespace DataObjects
                     }
                     catch (FormatException)
                     {
-                        DateTime.TryParse(vDateCode, out dateCode);
-
+                        if (!DateTime.TryParse(vDateCode, out dateCode))
+                        {
+                            dateCode = new DateTime(yy, mm, dd);
+                        }
                     }
 
                 }
@@ -335,6 +337,10 @@ namespace DataObjects
             this.dateCode = o.DateCode;
             this.supportedModels = o.SupportedModels;
             this.imageType = o.ImageType;
+            this.supportedLanguages = o.SupportedLanguages;
+            this.compatibility = o.Compatibility;
+            this.description = o.Description;
+            this.downloaded = o.Downloaded;
         }
         private void InitializeOptionalFields()
         {
@@ -897,6 +903,7 @@ namespace DataObjects
             this.policyItemsAssessed = o.PolicyItemsAssessed;
             this.recommendation = o.Recommendation;
             this.remediation = o.Remediation;
+            this.locale = o.Locale;
         }
 
         public virtual void CopyFromVO(ScheduledReportsVO o, bool copyVersionFlag)

@@ -53,7 +53,7 @@ namespace DataObjects
         {
             this.name = o.Name;
             this.guid = o.Guid;
-            this.startTime = System.DateTime.Now;
+            this.startTime = o.StartTime;
             this.status = o.Status;
             this.thread = o.Thread;
             this.taskBase = o.TaskBase;
@@ -92,7 +92,7 @@ namespace DataObjects
 
             TaskInfo taskInfo = (TaskInfo)o;
 
-            if (!this.thread.Equals(taskInfo.thread))
+            if (!object.Equals(this.thread, taskInfo.thread))
             {
                 return false;
             }
@@ -102,7 +102,7 @@ namespace DataObjects
 
         public override int GetHashCode()
 		{
-			int result = this.guid.GetHashCode();
+			int result = this.thread == null ? 0 : this.thread.GetHashCode();
 			return result;
 		}
 

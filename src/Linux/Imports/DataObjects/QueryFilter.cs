@@ -35,14 +35,14 @@ namespace DataObjects
 			this.NumberOfRecords = o.NumberOfRecords;
 			this.EndRecord = o.EndRecord;
 			this.StartRecord = o.StartRecord;
-			this.PolicyRef = o.PolicyRef;
-			this.PolicyLabelRef = o.PolicyLabelRef;
+			this.PolicyRef = new PolicyReference(o.PolicyRef);
+			this.PolicyLabelRef = new PolicyLabelReference(o.PolicyLabelRef);
             this.GroupName = o.GroupName;
             this.QueryName = o.QueryName;
             this.TaskName = o.TaskName;
             this.TasksPolicyName = o.TasksPolicyName;
 			this.GroupID = o.GroupID;
-			this.DeviceRef = o.DeviceRef;
+			this.DeviceRef = new DeviceReference(o.DeviceRef);
 			this.PolicyStateFilter = o.PolicyStateFilter;
 			this.TaskStateFilter = o.TaskStateFilter;
 			this.TaskParentID = o.TaskParentID;

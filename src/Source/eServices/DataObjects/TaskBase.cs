@@ -365,8 +365,8 @@ namespace DataObjects
             this.WhenCompleted = o.WhenCompleted;
             this.RunCount = o.RunCount;
 
-            this.State = o.State;
-            this.Status = o.status;
+            this.state = o.State;
+            this.status = o.status;
 
             this.Schedule.CopyFrom(o.Schedule, copyVersionFlag);
 
@@ -387,11 +387,18 @@ namespace DataObjects
             this.StatusMessage = o.StatusMessage;
             this.ErrorMessage = o.ErrorMessage;
             this.RunningTasksCount = o.RunningTasksCount;
+            this.BlockingFlag = o.BlockingFlag;
             
             this.RecommendationIDs.Clear();
             foreach (Guid recommendationId in o.RecommendationIDs)
             {
                 this.RecommendationIDs.Add(recommendationId);
+            }
+
+            this.eapIDToRecommendations.Clear();
+            foreach (KeyValuePair<string, Recommendation> pair in o.EapIDToRecommendations)
+            {
+                this.eapIDToRecommendations.Add(pair.Key, pair.Value);
             }
 
             this.DevicesRemaining.Clear();
@@ -414,8 +421,8 @@ namespace DataObjects
             this.WhenCompleted = o.WhenCompleted;
             this.RunCount = o.RunCount;
 
-            this.State = o.State;
-            this.Status = o.status;
+            this.state = o.State;
+            this.status = o.status;
 
             this.Schedule.CopyFrom(o.Schedule, copyVersionFlag);
 
@@ -467,11 +474,11 @@ namespace DataObjects
             this.whenDeleted = o.WhenDeleted;
             this.WhenCompleted = o.WhenCompleted;
 
-            this.State = o.State;
+            this.state = o.State;
 
             if (copyStatusFlag)
             {
-                this.Status = o.Status;
+                this.status = o.Status;
             }
             this.Schedule.CopyFromVO(o.ScheduleVO, copyVersionFlag);
 
