@@ -43,6 +43,13 @@ namespace DataObjects.Tests
             }
         }
 
+        private void AssertStaysStale(string table, BaseDataObjects o, Action change)
+        {
+            o.Save();
+            change();
+            Assert.Throws<ExceptionDatabaseStaleData>(() => database.WhileUpdatesAreStale(table, o.Save));
+        }
+
         [Fact]
         public void DatabaseErrorsComeBackTyped()
         {
@@ -223,12 +230,6 @@ namespace DataObjects.Tests
             string dpapi = o.EncryptUsingDPAPI("dpapi", "test", false);
             Assert.NotEqual("dpapi", dpapi);
             Assert.Equal("dpapi", o.DecryptUsingDPAPI(dpapi, "test", false));
-        }
-            private void AssertStaysStale(string table, BaseDataObjects o, Action change)
-        {
-            o.Save();
-            change();
-            Assert.Throws<ExceptionDatabaseStaleData>(() => database.WhileUpdatesAreStale(table, o.Save));
         }
 
         [Fact]
