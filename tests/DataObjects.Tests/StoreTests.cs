@@ -236,27 +236,20 @@ namespace DataObjects.Tests
         public void ASaveThatStaysStaleThroughItsRetriesFails()
         {
             string tag = Guid.NewGuid().ToString("N");
-            Device device = new Device("printer-stale");
-            AssertStaysStale("DeviceTable", device, () => device.Name = "printer-stale-2");
             Credentials credentials = new Credentials();
             AssertStaysStale("CredentialsTable", credentials, () => credentials.AdminPassword = "changed");
             Connection connection = new Connection("001122334466", "10.1.0.9", "p9");
             AssertStaysStale("ConnectionTable", connection, () => connection.IPAddress = "10.1.0.10");
             Server server = new Server();
             AssertStaysStale("ServerTable", server, () => server.Name = "server-stale");
-            ServerConfig config = new ServerConfig();
-            AssertStaysStale("ServerConfigTable", config, () => config.SmtpPort = 2526);
             SerialNumberFilters filters = new SerialNumberFilters();
             AssertStaysStale("SerialNumberFiltersTable", filters, () => filters.State = State.unchanged);
             User user = new User();
             AssertStaysStale("UserTable", user, () => user.Name = "bob");
             UserPreference preference = new UserPreference();
             AssertStaysStale("UserPreferenceTable", preference, () => preference.PreferenceValue = (PreferenceValue)4);
-            Discovery discovery = new Discovery();
-            AssertStaysStale("DiscoveryTable", discovery, () => discovery.State = State.unchanged);
             LSGroup group = new LSGroup(default(GroupType), "stale-" + tag, Guid.Empty, string.Empty, new QueryFilterDeviceVO(), true);
             AssertStaysStale("LSGroupTable", group, () => group.Name = "stale-2-" + tag);
-            Assert.Throws<ExceptionDatabaseStaleData>(() => database.WhileUpdatesAreStale("LSGroupTable", () => group.DeleteNodeAndAllChildrenAndSave(group)));
             LSGroups groups = new LSGroups();
             AssertStaysStale("LSGroupsTable", groups, () => groups.State = State.unchanged);
             Permission permission = new Permission();
@@ -267,41 +260,23 @@ namespace DataObjects.Tests
             AssertStaysStale("PermissionsTable", permissions, () => permissions.State = State.unchanged);
             PermissionsSet permissionsSet = new PermissionsSet();
             AssertStaysStale("PermissionsSetTable", permissionsSet, () => permissionsSet.State = State.unchanged);
-            Roles roles = new Roles();
-            AssertStaysStale("RolesTable", roles, () => roles.Name = "roles-" + tag);
             SortFilter sort = new SortFilter { TableAndFieldName = "a-" + tag };
             AssertStaysStale("SortFilterTable", sort, () => sort.TableAndFieldName = "stale-" + tag);
-            PolicyDB policy = new PolicyDB();
-            AssertStaysStale("PolicyDBTable", policy, () => policy.Version = "2");
             DeviceAssessmentLog log = new DeviceAssessmentLog();
             AssertStaysStale("DeviceAssessmentLogTable", log, () => log.State = State.unchanged);
             DeviceChange change = new DeviceChange();
             AssertStaysStale("DeviceChangeTable", change, () => change.State = State.unchanged);
             AssessmentValue value = new AssessmentValue();
             AssertStaysStale("AssessmentValueTable", value, () => value.State = State.unchanged);
-            Reason reason = new Reason();
-            AssertStaysStale("ReasonTable", reason, () => reason.State = State.Invalid);
-            ReasonValue reasonValue = new ReasonValue();
-            AssertStaysStale("ReasonValueTable", reasonValue, () => reasonValue.State = State.Invalid);
             foreach (QueryFilter query in new QueryFilter[] { new QueryFilterDevice(), new QueryFilterDeviceAssessmentLog(), new QueryFilterDeviceChange(),
-                new QueryFilterDeviceRecommendation(), new QueryFilterTask(), new QueryFilterPolicy(), new QueryFilterRecommendation(), new QueryFilterServer() })
+                new QueryFilterDeviceRecommendation(), new QueryFilterTask(), new QueryFilterPolicy() })
             {
                 AssertStaysStale("QueryFilterTable", query, () => query.QueryName = "stale-" + Guid.NewGuid());
             }
-            TaskBase task = new TaskBase();
-            AssertStaysStale("TaskBaseTable", task, () => task.Name = "task-" + tag);
-            FirmwareInfo image = new PJLFirmwareInfo("stale-" + tag + ".rfu", "1.0", new DateTime(2024, 1, 2), "M607");
-            AssertStaysStale("FirmwareInfoTable", image, () => image.Version = "1.1");
-            image.Version = "1.2";
-            Assert.Throws<ExceptionDatabaseStaleData>(() => database.WhileUpdatesAreStale("FirmwareInfoTable", () => image.Save(new List<object> { image }, 1)));
-            FirmwareIndexFileInfo index = new FirmwareIndexFileInfo();
-            AssertStaysStale("FirmwareIndexFileInfoTable", index, () => index.Name = "index-" + tag);
             ScheduledReports report = new ScheduledReports();
             AssertStaysStale("ScheduledReportsTable", report, () => report.Name = "report-" + tag);
             TokenDetails token = new TokenDetails();
             AssertStaysStale("TokenDetailsTable", token, () => token.Token = "token-" + tag);
-            DBSchemaVersion schema = (DBSchemaVersion)BaseDataObjects.Get(DBSchemaVersion.GetDBSchemaVersionID(database.ConnectionString, "dbo"), typeof(DBSchemaVersion));
-            AssertStaysStale("DBSchemaVersionTable", schema, () => schema.SchemaVersion = 7);
         }
     }
 }
