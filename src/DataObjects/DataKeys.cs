@@ -82,7 +82,7 @@ namespace DataObjects
             object retObject;
             try
             {
-                base.Save((object)o);
+                base.Save(o);
                 if (cnt > 0) // worked after retry - log it
                 {
                     strMsg = "*** Successful recovered from Database Stale Data error - saving Keys: " + o.ID.ToString();

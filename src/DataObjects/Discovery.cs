@@ -108,7 +108,7 @@ namespace DataObjects
             String strErrMsg;
             try
             {
-                base.Save((object)o);
+                base.Save(o);
                 if (cnt > 0) // worked after retry - log it
                 {
                     strMsg = "*** Successful recovered from Database Stale Data error - saving Permission: " + o.ID.ToString();

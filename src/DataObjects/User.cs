@@ -56,7 +56,7 @@ namespace DataObjects
             String strErrMsg;
             try
             {
-                base.Save((object)o);
+                base.Save(o);
                 if (cnt > 0) // worked after retry - log it
                 {
                     strMsg = "*** Successful recovered from Database Stale Data error - saving User: " + o.ID.ToString();

@@ -124,7 +124,7 @@ namespace DataObjects
 		{
 			try 
 			{
-				base.Save((object) o);
+				base.Save(o);
 				if(cnt > 0)
 				{
 					string message = "*** Successful recovered from Database Stale Data error - saving PermissionSet: " + o.ID.ToString();

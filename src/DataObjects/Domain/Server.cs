@@ -178,8 +178,7 @@ namespace DataObjects
 
         public override string ToString()
         {
-            string text = "Server: " + this.name;
-            return text;
+            return "Server: " + this.name;
         }
 
         virtual public Common.State State

@@ -222,7 +222,7 @@ namespace DataObjects
             }
         }
 
-        public virtual void DeleteAll(string objectName, string column = "", string dataValue = "",bool flag=true)
+        public virtual void DeleteAll(string objectName, string column = "", string dataValue = "",bool deleteMatching=true)
         {
             try
             {
@@ -230,7 +230,7 @@ namespace DataObjects
                 {
                     db = new DBSession();
                 }
-                db.DeleteAll(objectName,column,dataValue,flag);
+                db.DeleteAll(objectName,column,dataValue,deleteMatching);
             }
             catch (LocksmithCore.ExceptionDatabaseConnection)
             {

@@ -81,7 +81,7 @@ namespace DataObjects
                 dbs = new DBSession();
                 ReconnectDBConnection();
                 ICriteria basicCriteria = dbs.GetSession().CreateCriteria(typeof(ScheduledTask));
-                basicCriteria.Add(Restrictions.Eq("State", (State)(int)State.active));
+                basicCriteria.Add(Restrictions.Eq("State", State.active));
                 if (modeIsGroup)
                 {
                     basicCriteria.CreateAlias("QueryFilterDevice", "filter");
@@ -128,7 +128,7 @@ namespace DataObjects
             {
                 ReconnectDBConnection();
                 ICriteria basicCriteria = GetSession().CreateCriteria(typeof(DeviceAssessmentLog));
-                basicCriteria.Add(Restrictions.Eq("State", (State)(int)State.active));
+                basicCriteria.Add(Restrictions.Eq("State", State.active));
                 basicCriteria.Add(Restrictions.Eq("DeviceRef.DeviceDBRef", deviceRef_in.DeviceDBRef));
                 basicCriteria.Add(Restrictions.Eq("PolicyRef.PolicyDBRef", policyRef_in.PolicyDBRef));
                 basicCriteria.Add(Restrictions.Eq("ServerRef.ServerDBRef", serverRef_in.ServerDBRef));
@@ -173,41 +173,41 @@ namespace DataObjects
                 if (mode == DeviceQueryMode.connMacAddress)
                 {
                     ICriteria deviceListCriteria = dbs.GetSession().CreateCriteria(typeof(Device));
-                    deviceListCriteria.Add(Restrictions.Eq("State", (State)(int)State.active));
+                    deviceListCriteria.Add(Restrictions.Eq("State", State.active));
                     deviceListCriteria.CreateAlias("Connections", "connection");
                     deviceListCriteria.Add(Restrictions.Eq("connection.MacAddress", connection_in.MacAddress));
-                    deviceListCriteria.Add(Restrictions.Eq("connection.State", (State)(int)State.active));
+                    deviceListCriteria.Add(Restrictions.Eq("connection.State", State.active));
                     deviceListCriteria.SetResultTransformer(new NHibernate.Transform.DistinctRootEntityResultTransformer());
                     deviceList = deviceListCriteria.List();
                 }
                 else if (mode == DeviceQueryMode.connIPAddressNoMac)
                 {
                     ICriteria deviceListCriteria = dbs.GetSession().CreateCriteria(typeof(Device));
-                    deviceListCriteria.Add(Restrictions.Eq("State", (State)(int)State.active));
+                    deviceListCriteria.Add(Restrictions.Eq("State", State.active));
                     deviceListCriteria.CreateAlias("Connections", "connection");
                     deviceListCriteria.Add(Restrictions.Eq("connection.MacAddress", String.Empty));
                     deviceListCriteria.Add(Restrictions.Eq("connection.IPAddress", connection_in.IPAddress));
-                    deviceListCriteria.Add(Restrictions.Eq("connection.State", (State)(int)State.active));
+                    deviceListCriteria.Add(Restrictions.Eq("connection.State", State.active));
                     deviceListCriteria.SetResultTransformer(new NHibernate.Transform.DistinctRootEntityResultTransformer());
                     deviceList = deviceListCriteria.List();
                 }
                 else if (mode == DeviceQueryMode.connIPAddress)
                 {
                     ICriteria deviceListCriteria = dbs.GetSession().CreateCriteria(typeof(Device));
-                    deviceListCriteria.Add(Restrictions.Eq("State", (State)(int)State.active));
+                    deviceListCriteria.Add(Restrictions.Eq("State", State.active));
                     deviceListCriteria.CreateAlias("Connections", "connection");
                     deviceListCriteria.Add(Restrictions.Eq("connection.IPAddress", connection_in.IPAddress));
-                    deviceListCriteria.Add(Restrictions.Eq("connection.State", (State)(int)State.active));
+                    deviceListCriteria.Add(Restrictions.Eq("connection.State", State.active));
                     deviceListCriteria.SetResultTransformer(new NHibernate.Transform.DistinctRootEntityResultTransformer());
                     deviceList = deviceListCriteria.List();
                 }
                 else if (mode == DeviceQueryMode.connHostName)
                 {
                     ICriteria deviceListCriteria = dbs.GetSession().CreateCriteria(typeof(Device));
-                    deviceListCriteria.Add(Restrictions.Eq("State", (State)(int)State.active));
+                    deviceListCriteria.Add(Restrictions.Eq("State", State.active));
                     deviceListCriteria.CreateAlias("Connections", "connection");
                     deviceListCriteria.Add(Restrictions.Eq("connection.HostName", connection_in.HostName));
-                    deviceListCriteria.Add(Restrictions.Eq("connection.State", (State)(int)State.active));
+                    deviceListCriteria.Add(Restrictions.Eq("connection.State", State.active));
                     deviceListCriteria.SetResultTransformer(new NHibernate.Transform.DistinctRootEntityResultTransformer());
                     deviceList = deviceListCriteria.List();
                 }
@@ -246,7 +246,7 @@ namespace DataObjects
             {
                 ReconnectDBConnection();
                 ICriteria basicCriteria = GetSession().CreateCriteria(typeof(DeviceAssessmentLog));
-                basicCriteria.Add(Restrictions.Eq("State", (State)(int)State.active));
+                basicCriteria.Add(Restrictions.Eq("State", State.active));
                 basicCriteria.Add(Restrictions.Eq("DeviceRef.DeviceDBRef", deviceID));
                 basicCriteria.Add(Restrictions.Eq("AssessmentAndPolicyUniqueID", uniqueAssessmentID));
 
@@ -281,7 +281,7 @@ namespace DataObjects
             {
                 ReconnectDBConnection();
                 ICriteria basicCriteria = GetSession().CreateCriteria(typeof(DeviceAssessmentLog));
-                basicCriteria.Add(Restrictions.Eq("State", (State)(int)State.active));
+                basicCriteria.Add(Restrictions.Eq("State", State.active));
                 basicCriteria.Add(Restrictions.Eq("PolicyRef.PolicyDBRef", policyID));
 
                 IList rsList = basicCriteria.List();
@@ -330,7 +330,7 @@ namespace DataObjects
                     {
                         ReconnectDBConnection();
                         ICriteria basicCriteria = dbsCall.GetSession().CreateCriteria(typeof(ScheduledTask));
-                        basicCriteria.Add(Restrictions.Eq("State", (State)(int)State.active));
+                        basicCriteria.Add(Restrictions.Eq("State", State.active));
                         basicCriteria.Add(Restrictions.Eq("TaskJob", taskJob));
                         basicCriteria.Add(Restrictions.In("Status", statusList));
                         if (isGroup)
@@ -380,7 +380,7 @@ namespace DataObjects
                 }
 
                 taskList = dbsCall.GetListIn(typeof(ScheduledTask),
-                                          "State", (State)(int)State.active,
+                                          "State", State.active,
                                           "TaskJob", taskJob,
                                           "Status", statusList);
 
@@ -779,7 +779,7 @@ namespace DataObjects
             {
                 ReconnectDBConnection();
                 ICriteria basicCriteria = GetSession().CreateCriteria(typeof(ScheduledTask));
-                basicCriteria.Add(Restrictions.Eq("State", (State)(int)State.active));
+                basicCriteria.Add(Restrictions.Eq("State", State.active));
                 basicCriteria.Add(Restrictions.Eq("Status", TaskStatus.Unstarted));
                 basicCriteria.Add(Restrictions.Le("NextRunDate", dateTime_in));
                 basicCriteria.AddOrder(Order.Asc("NextRunDate"));
@@ -822,7 +822,7 @@ namespace DataObjects
                 statusList.Add((int)TaskStatus.Cancelled);
                 statusList.Add((int)TaskStatus.Error);
                 ICriteria basicCriteria = GetSession().CreateCriteria(typeof(ScheduledTask));
-                basicCriteria.Add(Restrictions.Eq("State", (State)(int)State.active));
+                basicCriteria.Add(Restrictions.Eq("State", State.active));
                 basicCriteria.Add(Restrictions.Eq("ParentID", parentID));
                 basicCriteria.Add(Restrictions.In("Status", statusList));
 
@@ -1575,7 +1575,7 @@ namespace DataObjects
             }
         }
 
-        public void DeleteAll(string objectName, string column = "", string dataValue = "", bool flag = true)
+        public void DeleteAll(string objectName, string column = "", string dataValue = "", bool deleteMatching = true)
         {
             try
             {
@@ -1589,7 +1589,7 @@ namespace DataObjects
                 {
                     _session.Delete(string.Format("from {0} p", objectName));
                 }
-                else if (flag)
+                else if (deleteMatching)
                 {
                     _session.Delete(string.Format("from {0} where {1} = ?", objectName, column), dataValue, NHibernateUtil.String);
                 }

@@ -532,8 +532,7 @@ namespace DataObjects
 				}
 			}
 
-			string s = sb.ToString();
-			return s;
+			return sb.ToString();
 		}
 
         public bool StartSSLListner()
