@@ -39,12 +39,12 @@ namespace System.Data.SqlClient
             string text = bracketName.Replace(sql, m => "\"" + m.Groups[1].Value.Replace("\"", "\"\"").ToLowerInvariant() + "\"");
             text = countAll.Replace(text, "cast(count(*) as int)");
 
-            Match m1 = ifExistsDrop.Match(text);
-            if (m1.Success)
+            Match ifExists = ifExistsDrop.Match(text);
+            if (ifExists.Success)
             {
-                return m1.Groups["drop"].Success
-                    ? "drop table if exists " + m1.Groups["drop"].Value + " cascade"
-                    : "alter table if exists " + m1.Groups["table"].Value + " drop constraint if exists " + m1.Groups["constraint"].Value;
+                return ifExists.Groups["drop"].Success
+                    ? "drop table if exists " + ifExists.Groups["drop"].Value + " cascade"
+                    : "alter table if exists " + ifExists.Groups["table"].Value + " drop constraint if exists " + ifExists.Groups["constraint"].Value;
             }
             if (ddl.IsMatch(text))
             {

@@ -151,10 +151,9 @@ namespace DataObjects
             }
             DateTime myDate = new DateTime(DateTime.Now.Year, 1, 1);
             DateTime newDate = myDate.AddMonths(targetMonth);
-            DateTime twoDate = newDate.AddDays(targetDay);
-            DateTime hourDate = twoDate.AddHours(hours);
-            DateTime next4HourDate = hourDate.AddMinutes(minutes);
-            return next4HourDate;
+            DateTime dayDate = newDate.AddDays(targetDay);
+            DateTime hourDate = dayDate.AddHours(hours);
+            return hourDate.AddMinutes(minutes);
         }
 
         private DateTime DetermineHourlyNextRunTime(int month, int days, int hours, int minutes)
@@ -238,9 +237,7 @@ namespace DataObjects
             {
                 DateTime myNextScheduledTime = CalculateBaseTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hours, minutes);
                 DateTime q = myNextScheduledTime.AddHours(i * cInc);
-                DateTime test = q;
-
-                int hour = test.Hour;
+                int hour = q.Hour;
 
                 {
                     DateTime myNextRunDate = CalculateBaseTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hours, minutes);
@@ -268,9 +265,7 @@ namespace DataObjects
             {
                 DateTime myNextScheduledTime = CalculateBaseTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hours, minutes);
                 DateTime q = myNextScheduledTime.AddHours(i * cInc);
-                DateTime test = q;
-
-                int hour = test.Hour;
+                int hour = q.Hour;
 
                 {
                     DateTime myNextRunDate = CalculateBaseTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hours, minutes);
